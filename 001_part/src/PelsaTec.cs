@@ -28,7 +28,10 @@ public class PelsaTec
 				BKActivityTypeBadges,
 				BKActivityTypeScreenTips,
 				BKActivityTypeWebComponent,
-				BKActivityTypeTrivia
+				BKActivityTypeTrivia,
+				Any = BKActivityTypeAny,
+				AnyActivity = BKActivityTypeAny,
+				NONE = BKActivityTypeAny
 		};
 
 		/// <summary>
@@ -107,7 +110,7 @@ public class PelsaTec
 		/// <code>
 		/// string eventID = PelsaTec.CreateEvent (payload, "first_screen_pageview", false);
 		/// </code>
-		public static string CreateEvent (string payload,string eventName, bool timed)
+		public static string CreateEvent (string payload,string eventName, bool timed = false)
 		{
 				
 					// The returned id is what CloseEvent expects. Keep it when timed is true so

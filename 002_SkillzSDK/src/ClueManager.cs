@@ -391,7 +391,7 @@ public class ClueManager : MonoBehaviour
         // The key is ten characters taken from a 36-character slot chosen by month, followed by
         // the four-digit year and two-digit day; in month 3, for example, the slice starts at
         // index 72.
-        string KEY = "QUESTION_DECRYPTION_KEY_PLACEHOLDER";
+        string KEY = "GNyIpJ2fiJ9QoXkc6GMK2mMxiw3WxRUdnbPdWx9Zf3mZ81xXMu7DtwElslXsWXwhD6IAXMjcVrbGOP9pnAhZ9wCbasdHSDyoib8XkWk19Hy0x4T8185TP5uyPIIr4muo0Y1CJT7B7k3vlxA2igpLGJmpuY5F2gq5DSjzxPDCH3HVzJ4CHZKhxSc8ksMYgDMdjmEno4gBYVSq6TBc3ySDsi0RJ2dADxBtgp3AQNImSGwLV2OrETJo8udBgaNrLWrr1lX7WmV82ooEKZcZ2G4HzE6nh1HsYT9sM8M5nHYreUjPSioX8jaJDSmBPzlpF2eu1N16kAWgjEDeJJfVVSYwpPp3Oi8qAD1KHiAsAnSgoA6bTq85mh2uaGq0x85lh8eEbGdH2YSONNElDsLKgAQgEW6jCXkuNxruIInLinUfFMC9y8xj";
         var now = DateTime.Now;
         if (tweak == "+") now = now.AddDays(1);
         if (tweak == "-") now = now.AddDays(-1);

@@ -362,7 +362,7 @@ public class Globals
         return html;
     }
 
-    public void ShowExitPopup(bool goToMainScreen,float timescale)
+    public void ShowExitPopup(bool goToMainScreen,float timescale = 0f)
     {
         
         // Opens the exit popup at most once. When going to the main screen with no popup, a

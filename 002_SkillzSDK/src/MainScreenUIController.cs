@@ -87,9 +87,9 @@ public class MainScreenUIController : MonoBehaviour
         // current track.
         Sound_Manager.Instance.previousClip = menuMusic;
         Sound_Manager.Instance.PlaySound(menuMusic, true);
-        // Analytics user info is sent only when the menu is reached from the start screen, not on
+        // Analytics user info is sent only when the menu is reached from the splash screen, not on
         // returning from play.
-        if (Globals.Instance.nameofScreen == Globals.comingFrom.StartScreen)
+        if (Globals.Instance.nameofScreen == Globals.comingFrom.SplashScreen)
         {
             InitializeStartValues();
         }
@@ -115,7 +115,7 @@ public class MainScreenUIController : MonoBehaviour
             leaderBoardButton.SetActive(false);
             InfoButton.SetActive(true);
         }
-        if (Globals.Instance.loadImagescreen == Globals.comingFrom.StartScreen)
+        if (Globals.Instance.loadImagescreen == Globals.SkillzEvent.SubmitScreen)
         {
             Globals.Instance.LaunchLoadingScreen();
         }
@@ -251,7 +251,7 @@ public class MainScreenUIController : MonoBehaviour
             {
                 // Back key shows the exit popup outside settings and tutorial; the argument is
                 // !canShowExit.
-                if(Globals.Instance.GameMode != Globals.GameModes.Tutorial) Globals.Instance.ShowExitPopup(!canShowExit);
+                if(!Data.Instance.canShowTutorial) Globals.Instance.ShowExitPopup(!canShowExit);
             }
         }
     }

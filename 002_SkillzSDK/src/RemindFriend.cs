@@ -1,4 +1,3 @@
-using Blackjack;
 using MiniJSON;
 using System.Collections.Generic;
 using UnityEngine;

@@ -26,9 +26,9 @@ public class SkillController : MonoBehaviour, SkillzMatchDelegate
             Data.Instance.canShowTutorial = false;
         }
         Debug.Log("destory loading screene");
-        // Only the first match removes the loading screen; later matches find StartGame and skip
-        // this.
-        if (Globals.Instance.loadImagescreen == Globals.SkillzEvent.FirstTime)
+        // Only a match that follows a score submission removes the loading screen that Main put
+        // up; other matches find StartGame and skip this.
+        if (Globals.Instance.loadImagescreen == Globals.SkillzEvent.SubmitScreen)
         {
             Debug.Log("DestoryLoadingScreen");
             Globals.Instance.DestoryLoadingScreen();

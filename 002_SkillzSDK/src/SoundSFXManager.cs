@@ -25,7 +25,7 @@ public class SoundSFXManager : MonoBehaviour
     /// Does nothing when sounds are off. Plays the first clip whose name matches; an unknown name
     /// plays nothing but still sets the loop flag.
     /// </summary>
-    public void PlaySfx(string name,bool isLooping)
+    public void PlaySfx(string name,bool isLooping = false)
     {
         if(Data.Instance.isSoundsOn)
         {

@@ -29,7 +29,7 @@ public class Sound_Manager : MonoBehaviour
         // Keeps the music player alive across scene loads.
         DontDestroyOnLoad(this);
     }
-    public void PlaySound(AudioClip audioclip, bool islooping)
+    public void PlaySound(AudioClip audioclip, bool islooping = false)
     {
         currentClip = audioclip;
         // The clip is stored even when music is off, so it is already in place if the source is

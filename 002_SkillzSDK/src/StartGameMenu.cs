@@ -30,7 +30,7 @@ public class StartGameMenu : MonoBehaviour
             logo.transform.localPosition = new Vector3(0, 500f, 0);
         }
         // Home and settings are hidden unless playing with friends.
-        if (Globals.Instance.GameMode == Globals.PlayWithFriendsMode.NO)
+        if (Globals.Instance.GameMode == Globals.GameModes.Skillz)
         {
             homeButton.SetActive(false);
             settingsButton.SetActive(false);
@@ -43,7 +43,7 @@ public class StartGameMenu : MonoBehaviour
         // Page-view analytics are skipped while the tutorial runs.
         if (!Data.Instance.canShowTutorial)
         {
-            if (Globals.Instance.GameMode == Globals.PlayWithFriendsMode.NO)
+            if (Globals.Instance.GameMode == Globals.GameModes.Skillz)
             {
                 PelsaTec.createPageViewEvent("Skillz_StartGame", string.Empty);
 
@@ -66,7 +66,7 @@ public class StartGameMenu : MonoBehaviour
         {
             MainScreenUIController.Instance.inStartgame = false;
             Sound_Manager.Instance.PlaySound(MainScreenUIController.Instance.challengeFriendsclip, true);
-            if (Globals.Instance.GameMode == Globals.PlayWithFriendsMode.NO)
+            if (Globals.Instance.GameMode == Globals.GameModes.Skillz)
             {
                 SkillzCrossPlatform.AbortMatch();
             }
@@ -89,7 +89,7 @@ public class StartGameMenu : MonoBehaviour
         Data.Instance.matchCount++;
         if (!Data.Instance.canShowTutorial)
         {
-            if (Globals.Instance.GameMode == Globals.PlayWithFriendsMode.NO)
+            if (Globals.Instance.GameMode == Globals.GameModes.Skillz)
             {
                 
                 BKStartEvent("Skillz", ClueManager.Instance.matchName, ClueManager.Instance.matchFee);
@@ -103,7 +103,7 @@ public class StartGameMenu : MonoBehaviour
         // friend play, the loading image is loaded first.
         if (!ClueManager.Instance.CheckIfAllQuestionsAvailable() && !Data.Instance.canShowTutorial)
         {
-            if (Globals.Instance.GameMode == Globals.PlayWithFriendsMode.NO)
+            if (Globals.Instance.GameMode == Globals.GameModes.Skillz)
             {
                 StartCoroutine(ClueManager.Instance.LoadLoadingImage(LoadingSkillzCallBack, false));
             }

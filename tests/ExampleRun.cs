@@ -1,0 +1,40 @@
+// Drives the example (the start) as a separate process, the way README says, and returns what it
+// prints.
+using System;
+using System.Diagnostics;
+using System.IO;
+
+static class ExampleRun
+{
+    static readonly string Dll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../example/bin",
+        new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0/Example.dll"));
+
+    public static string NewDataFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    // Runs the commands with the given settings (e.g. "--data", dir, "--device", id).
+    public static string Run(string commands, params string[] settings)
+    {
+        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        info.ArgumentList.Add(Dll);
+        foreach (string s in settings)
+        {
+            info.ArgumentList.Add(s);
+        }
+        using var process = Process.Start(info);
+        process.ErrorDataReceived += (o, e) => { };
+        process.BeginErrorReadLine();
+        var output = process.StandardOutput.ReadToEndAsync();
+        process.StandardInput.Write(commands);
+        process.StandardInput.Close();
+        if (!process.WaitForExit(180000))
+        {
+            process.Kill(true);
+        }
+        return output.Result;
+    }
+}
