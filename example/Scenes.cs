@@ -106,6 +106,9 @@ static class Scenes
             game.tutorialoverlaybutton.SetActive(false);
             ui.counterDowntimer = New("counterDowntimer", null, typeof(CoreCountDownTimer));
             ui.waveAnimation = New("waveAnimation", null, typeof(Spine.Unity.SkeletonAnimation), typeof(WaveAnim));
+            game.moneyLevel = new List<GameObject>();
+            game.moneyValue = new List<Text>();
+            game.moneyQuestionValue = new List<Text>();
             for (int i = 0; i < 15; i++)
             {
                 var rung = New("Rung" + (i + 1), null, typeof(MoneyTreeValues), typeof(Animator));
@@ -274,11 +277,11 @@ static class Scenes
             if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                if (!IsAsset(element))
+                int size = 0;
+                if (IsAsset(element))
                 {
-                    continue;
+                    ListSizes.TryGetValue(field.Name, out size);
                 }
-                ListSizes.TryGetValue(field.Name, out int size);
                 IList list = value as IList;
                 if (list == null)
                 {
@@ -292,7 +295,7 @@ static class Scenes
                         list.Add(null);
                     }
                 }
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < list.Count && IsAsset(element); i++)
                 {
                     if (list[i] == null || list[i].Equals(null))
                     {

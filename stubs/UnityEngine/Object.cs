@@ -153,6 +153,11 @@ namespace UnityEngine
             return default;
         }
 
+        public Component GetComponent(Type type)
+        {
+            return components.FirstOrDefault(type.IsInstanceOfType);
+        }
+
         public T[] GetComponents<T>()
         {
             return components.OfType<T>().ToArray();
