@@ -16,6 +16,14 @@ static class ExampleRun
         return dir;
     }
 
+    // A player the server already knows, past the tutorial, with a name: the in-process server
+    // keeps its store in the data folder.
+    public static void SeedPlayer(string dataDir, string deviceId, string name)
+    {
+        File.WriteAllText(Path.Combine(dataDir, "server-store.json"), "{\"players\":{\"" + deviceId + "\":{\"playerId\":\"" + deviceId
+            + "\",\"userName\":\"" + name + "\",\"canShowTutorial\":false,\"isFirstlaunch\":false}}}");
+    }
+
     // Runs the commands with the given settings (e.g. "--data", dir, "--device", id).
     public static string Run(string commands, params string[] settings)
     {
