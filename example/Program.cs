@@ -220,10 +220,19 @@ static class Program
             {
                 continue;
             }
+            if (go.name.EndsWith("(Clone)"))
+            {
+                Console.Out.WriteLine("[show] " + PathOf(go.transform));
+            }
             var text = go.GetComponent<Text>();
             if (text != null && !string.IsNullOrEmpty(text.text))
             {
                 Console.Out.WriteLine("[show] " + PathOf(go.transform) + ": " + text.text.Replace("\n", " "));
+            }
+            var music = go.GetComponent<Sound_Manager>();
+            if (music != null && music.GetComponent<AudioSource>().enabled && music.GetComponent<AudioSource>().isPlaying)
+            {
+                Console.Out.WriteLine("[show] music: " + music.GetComponent<AudioSource>().clip.name);
             }
             var input = go.GetComponent<InputField>();
             if (input != null)
@@ -300,7 +309,8 @@ static class Program
             Console.Out.WriteLine("[tap] " + target + ": no such method");
             return;
         }
-        object[] values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        // "" stands for an empty text.
+        object[] values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i] == "\"\"" ? "" : args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
         try
         {
             if (method.Invoke(component, values) is IEnumerator routine)

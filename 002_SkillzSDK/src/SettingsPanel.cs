@@ -40,6 +40,7 @@ public class SettingsPanel : MonoBehaviour
     public void OnExitClick()
     {
         SoundSFXManager.Instance.PlaySfx("sfx_tap menu option", false);
+        MainScreenUIController.Instance.inSettings = false;
         Destroy(gameObject);
         if (MainScreenUIController.Instance.isStartgameSettingsclicked)
         {
