@@ -157,7 +157,6 @@ static class Program
         var clock = System.Diagnostics.Stopwatch.StartNew();
         for (int i = 0; i < count; i++)
         {
-            Host.RealTime += FrameTime;
             Host.Frame(FrameTime);
             PrintAlerts();
             if (speed > 0)

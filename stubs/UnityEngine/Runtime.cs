@@ -24,7 +24,6 @@ namespace UnityEngine
             Console.Out.Flush();
         };
         public static Action OnQuit;
-        public static float RealTime;                        // unscaled time since start (host advances)
 
         public static void BeginBuild()
         {
