@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
@@ -114,6 +115,10 @@ static class Program
                 break;
             case "click":
                 Click(words[1], words.Skip(2).ToArray());
+                Frames(1);
+                break;
+            case "call":
+                Call(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : "");
                 Frames(1);
                 break;
             case "key":
@@ -312,6 +317,59 @@ static class Program
         {
             Console.Error.WriteLine(e.InnerException);
         }
+    }
+
+    // call Type.Method [arguments]: what a script (or the phone's Java side) calls, static or on the
+    // first such object on screen; the last argument takes the rest of the line. A callback the
+    // method takes prints what it is given, and a value it returns is printed.
+    static void Call(string target, string line)
+    {
+        int dot = target.LastIndexOf('.');
+        Type type = typeof(GameController).Assembly.GetType(target.Substring(0, dot));
+        MethodInfo method = type?.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance).FirstOrDefault(m => m.Name == target.Substring(dot + 1));
+        object component = method == null || method.IsStatic ? null
+            : All().Where(g => g.activeInHierarchy).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+        if (method == null || (!method.IsStatic && component == null))
+        {
+            Console.Out.WriteLine("[call] " + target + ": nothing to call");
+            return;
+        }
+        ParameterInfo[] parameters = method.GetParameters();
+        string[] args = line.Split(' ', Math.Max(1, parameters.Count(p => !typeof(Delegate).IsAssignableFrom(p.ParameterType))), StringSplitOptions.RemoveEmptyEntries);
+        int next = 0;
+        try
+        {
+            object[] values = parameters.Select(p => typeof(Delegate).IsAssignableFrom(p.ParameterType) ? Callback(target, p.ParameterType)
+                : Convert.ChangeType(args[next++], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            object result = method.Invoke(component, values);
+            if (method.ReturnType != typeof(void))
+            {
+                Printed(target, new[] { result });
+            }
+        }
+        catch (TargetInvocationException e)
+        {
+            Console.Error.WriteLine(e.InnerException);
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+        {
+            Console.Out.WriteLine("[call] " + target + ": wrong arguments");
+        }
+    }
+
+    // A delegate of the given type that prints its arguments.
+    static Delegate Callback(string target, Type type)
+    {
+        ParameterExpression[] parameters = type.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+        Expression body = Expression.Call(typeof(Program).GetMethod(nameof(Printed), BindingFlags.Static | BindingFlags.NonPublic), Expression.Constant(target),
+            Expression.NewArrayInit(typeof(object), parameters.Select(p => Expression.Convert(p, typeof(object)))));
+        return Expression.Lambda(type, body, parameters).Compile();
+    }
+
+    static void Printed(string target, object[] values)
+    {
+        Console.Out.WriteLine("[call] " + target + " -> " + string.Join(" ", values.Select(v => v is ICollection ? Sony.MiniJSON.jsonEncode(v)
+            : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture))));
     }
 
     static GameObject Resolve(Component component, string path)

@@ -160,14 +160,12 @@ namespace UnityEngine
                     pushListener?.Invoke("onBkPushAction", new object[] { "received", args[1] });
                     return null;
                 case Player + ".UnitySendMessage":
+                    // The SDK's callbacks come back this way: print each, sent or not.
                     GameObject target = GameObject.Find((string)args[0]);
+                    Analytics($"-> {args[0]}.{args[1]}({args[2]})" + (target == null ? ": no such object" : ""));
                     if (target != null)
                     {
                         Runtime.SendMessage(target, (string)args[1], args[2]);
-                    }
-                    else if (Host.Verbose)
-                    {
-                        Console.Error.WriteLine($"UnitySendMessage: no object '{args[0]}' for {args[1]}");
                     }
                     return null;
                 case "android.net.Uri.fromFile":
@@ -218,6 +216,7 @@ namespace UnityEngine
                     return null;
                 case Sdk + ".getAchievements":
                 case Sdk + ".getInbox":
+                    Analytics(method);
                     return "[]";
                 case Intent + ".setAction":
                 case Intent + ".setType":
