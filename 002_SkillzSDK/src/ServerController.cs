@@ -1251,6 +1251,7 @@ public class ServerController : MonoBehaviour {
     void RefineSession(Data loadedData) {
         Data.Instance.isMusicOn = loadedData.isMusicOn;
         Data.Instance.isSoundsOn = loadedData.isSoundsOn;
+        Data.Instance.isVibrationOn = loadedData.isVibrationOn;
         Data.Instance.canShowTutorial = loadedData.canShowTutorial;
         Data.Instance.isFirstlaunch = loadedData.isFirstlaunch;
         Globals.Instance.userName = loadedData.userName;
