@@ -247,10 +247,10 @@ public class MainScreenUIController : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if (!inSettings)
+            if (!inSettings && !inStartgame)
             {
-                // Back key shows the exit popup outside settings and tutorial; the argument is
-                // !canShowExit.
+                // Back key shows the exit popup outside settings, the start menu (it handles its
+                // own back key) and tutorial; the argument is !canShowExit.
                 if(!Data.Instance.canShowTutorial) Globals.Instance.ShowExitPopup(!canShowExit);
             }
         }
