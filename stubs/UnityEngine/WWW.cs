@@ -100,7 +100,9 @@ namespace UnityEngine
                 {
                     error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
-                string shown = OneLine(Encoding.UTF8.GetString(bytes));
+                // A binary body (an encrypted question file) is shown by its size.
+                string shown = response.Content.Headers.ContentType?.MediaType == "application/octet-stream"
+                    ? "(" + bytes.Length + " bytes)" : OneLine(Encoding.UTF8.GetString(bytes));
                 Host.Print("http", "<- " + (int)response.StatusCode + " " + (shown.Length > 200 ? shown.Substring(0, 200) : shown));
             }
             catch (Exception e)
