@@ -36,7 +36,7 @@ static class Scenes
         "mTbuttonDoubledipUsed", "tutorialExitArrowButton", "MoneytreeImage", "buttonUsed5050", "buttonAudienceused",
         "retryAnsUsed", "tutorial5050", "tutorialRetry", "tutorialAudience", "tutorial5050Arrow", "tutorialRetryArrow",
         "tutorialAudienceArrow", "submitButton", "nextButton", "TimerGO", "timer", "tutorialArrow", "badge_P1",
-        "badge_P2", "closeButton", "loadingIndicator", "Glow1", "Glow2", "questionGlow", "border",
+        "badge_P2", "UserNamePanel.closeButton", "loadingIndicator", "Glow1", "Glow2", "questionGlow", "border",
         "profileButton", "inviteButton",
     };
 
@@ -299,13 +299,13 @@ static class Scenes
                 {
                     if (list[i] == null || list[i].Equals(null))
                     {
-                        list[i] = Blank(field.Name + i, element, behaviour.transform, field.Name);
+                        list[i] = Blank(field.Name + i, element, behaviour.transform, field.DeclaringType.Name + "." + field.Name);
                     }
                 }
             }
             else if (IsAsset(type) && (value == null || value.Equals(null)))
             {
-                field.SetValue(behaviour, Blank(field.Name, type, behaviour.transform, field.Name));
+                field.SetValue(behaviour, Blank(field.Name, type, behaviour.transform, field.DeclaringType.Name + "." + field.Name));
             }
         }
     }
@@ -316,7 +316,8 @@ static class Scenes
         return typeof(UnityEngine.Object).IsAssignableFrom(type) && type.Assembly == typeof(GameObject).Assembly;
     }
 
-    static object Blank(string name, Type type, Transform parent, string fieldName)
+    // field: "Type.field"; StartInactive names a field plainly or with its type.
+    static object Blank(string name, Type type, Transform parent, string field)
     {
         if (type == typeof(AudioClip))
         {
@@ -330,7 +331,7 @@ static class Scenes
         }
         GameObject go = type == typeof(Button) ? ButtonObject(name, parent)
             : New(name, parent, type == typeof(GameObject) || type == typeof(Transform) || type == typeof(RectTransform) ? Type.EmptyTypes : new[] { type });
-        if (StartInactive.Contains(fieldName))
+        if (StartInactive.Contains(field) || StartInactive.Contains(field.Substring(field.IndexOf('.') + 1)))
         {
             go.SetActive(false);
         }
