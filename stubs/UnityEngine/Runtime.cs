@@ -419,6 +419,9 @@ namespace UnityEngine
 
         internal static void Frame(float dt)
         {
+            // What the host did between frames (a tap, a pause) belongs to the frame before: its
+            // destroys and scene load complete before this frame runs, as in Unity.
+            EndFrame();
             frameCount++;
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
@@ -492,6 +495,11 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done);
             Input.pressed.Clear();
+            EndFrame();
+        }
+
+        static void EndFrame()
+        {
             ApplyDestroys();
             if (sceneToLoad != null)
             {
