@@ -916,10 +916,10 @@ public class GameController : MonoBehaviour
     #region Sharing
     public void OnShareSimpleText(string str)
     {
-        StartCoroutine(ShareAndroidText());
+        StartCoroutine(ShareAndroidText(str));
     }
 
-    IEnumerator ShareAndroidText()
+    IEnumerator ShareAndroidText(string str)
     {
 
         yield return new WaitForEndOfFrame();
@@ -933,7 +933,7 @@ public class GameController : MonoBehaviour
 
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "Text Sharing ");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), "Text Sharing ");
-        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "Text Sharing Android Demo");
+        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), str);
 
         AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
         AndroidJavaObject fileObject = new AndroidJavaObject("java.io.File", path);
