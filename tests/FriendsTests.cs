@@ -117,7 +117,7 @@ public class FriendsTests
     {
         Serve("," + P("dev-c", "Cid") + "," + P("dev-d", "Dan"), AnnBob + ",\"challenges\":[" + Live("dev-b", 500, 200, "LOST", 1000) + ","
             + Live("dev-c", 300, 300, "TIE", 1001) + "," + Live("dev-d", 100, 400, "WON", 1002) + "]");
-        const string rows = "opponentName: Ann\n.*status: WON\n.*playerScore: 500\n.*opponentScore: 200\n.*opponentName: Match\n.*status: TIE\n.*"
+        const string rows = "(?s)opponentName: Ann\n.*status: WON\n.*playerScore: 500\n.*opponentScore: 200\n.*opponentName: Match\n.*status: TIE\n.*"
             + "playerScore: 300\n.*opponentScore: 300\n.*opponentName: Ann\n.*status: LOST\n.*playerScore: 100\n.*opponentScore: 400";
         Assert.Matches(rows, Run("dev-a", Friends + "show\n"));
         Assert.All(Store["challenges"].AsArray(), c => Assert.Equal(1, (int)c["isArchived"]));
@@ -134,7 +134,7 @@ public class FriendsTests
             ",\"friends\":{\"dev-a\":[{\"playerId\":\"dev-b\",\"name\":\"Bob\"},{\"playerId\":\"dev-c\",\"name\":\"Cid\"}]}");
         string o = Run("dev-a", "click MainScreenUIController.OnLeaderBoardClick\nwait 1\nshow\nclick LeaderBoard.OnMyBestClick\n"
             + "click LeaderBoard.ShareLeaderBoard\nwait 1\nclick LeaderBoard.OnPrizeButtonClick\nwait 2\n");
-        Assert.Matches("rank: 1\n.*name: Bob\n.*score: 700\n.*rank: 2\n.*name: Ann\n.*score: 300\n.*rank: 3\n.*name: Cid\n.*score: 100\n", o);
+        Assert.Matches("(?s)rank: 1\n.*name: Bob\n.*score: 700\n.*rank: 2\n.*name: Ann\n.*score: 300\n.*rank: 3\n.*name: Cid\n.*score: 100\n", o);
         Assert.Contains("createEvent MyBest", o);
         Assert.Contains("[share] Here's my current position", o);
         Assert.Matches("\\[skillz\\] launch\n\\[scene\\] Main\n(.*\n)*\\[skillz\\] match begins 1\n(.*\n)*.*Skillz_StartGame", o);
@@ -147,7 +147,7 @@ public class FriendsTests
         Serve(rest: AnnBob + ",\"challenges\":[" + Live("dev-b", 500, 0, "", 1003) + "]");
         string o = Run("dev-b", Friends + "show\n");
         Assert.DoesNotContain("FriendStatus_Respond", o);
-        Assert.Matches("status: LOST\n.*playerScore: 0\n.*opponentScore: 500", o);
+        Assert.Matches("(?s)status: LOST\n.*playerScore: 0\n.*opponentScore: 500", o);
         Assert.Equal("LOST", (string)Store["challenges"][0]["p2Status"]);
         Assert.Equal(1, (int)Store["challenges"][0]["isArchived"]);
     }
