@@ -35,7 +35,6 @@ public class SkillController : MonoBehaviour, SkillzMatchDelegate
             Globals.Instance.loadImagescreen = Globals.SkillzEvent.StartGame;
         }
         Debug.Log("start Game");
-        MainScreenUIController.Instance.inStartgame = true;
         RectTransform start = Globals.Instance.Instantiate<RectTransform>("StartGame", false);
         // Passing false keeps the prefab's local layout instead of its world position.
         start.transform.SetParent(Globals.Instance.canvas.transform, false);

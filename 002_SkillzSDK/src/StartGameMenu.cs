@@ -55,6 +55,7 @@ public class StartGameMenu : MonoBehaviour
                 PelsaTec.ShowActivity(PelsaTec.ActivityType.NONE, "Friends_StartGame");
             }
         }
+        MainScreenUIController.Instance.inStartgame = true;
         Sound_Manager.Instance.PlaySound(MainScreenUIController.Instance.menuMusic, true);
     }
 
