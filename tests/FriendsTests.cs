@@ -68,7 +68,7 @@ public class FriendsTests
         Assert.Equal("Ann", (string)Store["friends"]["dev-b"][0]["name"]);
         Assert.Equal("Bob", (string)Store["friends"]["dev-a"][0]["name"]);
         string o = Run("dev-c", "click UnityDeeplinks.onDeeplink " + link + "\nwait 1\nclick UserNamePanel.GetName Cid\nclick UserNamePanel.OnOkButtonClick\nwait 1\n");
-        Assert.True(o.IndexOf("Millionaire_SetFriend") > o.IndexOf("> click UserNamePanel.OnOkButtonClick"));
+        Assert.True(o.IndexOf("_SetFriend {") > o.IndexOf("> click UserNamePanel.OnOkButtonClick"));
         Assert.Equal("Ann", (string)Store["friends"]["dev-c"][0]["name"]);
         Assert.Equal("Cid", (string)Store["friends"]["dev-a"][1]["name"]);
     }

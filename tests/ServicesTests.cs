@@ -64,7 +64,7 @@ public class ServicesTests
         Assert.Contains("[analytics] createPageViewEvent Friends_EndGame", first);
 
         string second = ExampleRun.Run("wait 5\nclick MainScreenUIController.OnSettingsClick\nshow\nquit\n", "--data", data, "--device", "p-s");
-        Assert.Matches("POST \\S+/Millionaire_SetPlayerData .*\"isSoundsOn\":false.*\"userName\":\"Zoe\"", second);
+        Assert.Matches("POST \\S+_SetPlayerData .*\"isSoundsOn\":false.*\"userName\":\"Zoe\"", second);
         Assert.DoesNotContain("EnterNamePanel", second);
         Assert.Contains("soundText: OFF", second);
         Assert.Contains("vibrationText: OFF", second);
@@ -115,7 +115,7 @@ public class ServicesTests
         string output = ExampleRun.Run("wait 5\ncall ServerController.GetQuestion 502 5\ncall ServerController.ChallengePlayer\n"
             + "call ServerController.SetChallenge true p-a p-b Ann Bob Waiting 700 101 0\ncall ServerController.DeleteChallenge true p-a p-b\nquit\n",
             "--data", data, "--device", "p-a");
-        Assert.Contains("GET https://cdn.gamecontent.example/games/wwtbam/en-us/content/test/G5/Q502.json", output);
+        Assert.Matches("GET https://cdn.gamecontent.example/\\S+/content/test/G5/Q502.json", output);
         Assert.Matches("\\[call\\] ServerController.GetQuestion -> \\{.*\"question_id\":502", output);
         Assert.Matches("\"p1Id\":\"p-a\",\"p2Id\":\"00000000-0000-0000-0000-000000000000\",\"p1Name\":\"Ann\".*\\n\\[http\\] <- 200 \\{\"result\":\"OK\",\"epochId\":\\d+\\}", output);
         Assert.Matches("\"status\":\"AlphaBravo\"\\}\\n\\[http\\] <- 200 \\{\"result\":\"OK\"\\}\\n\\[call\\] ServerController.DeleteChallenge -> True", output);

@@ -23,10 +23,10 @@ public class StartTests
     {
         string data = ExampleRun.NewDataFolder();
         string output = ExampleRun.Run("wait 15\nshow\nquit\n", "--data", data);
-        Assert.Contains("Millionaire_GetPlayerData", output);
+        Assert.Contains("_GetPlayerData {", output);
         Assert.Contains("<- 200 {\"result\":\"404\"}", output);
-        Assert.Contains("Millionaire_GetChallenges", output);
-        Assert.Contains("Millionaire_GetFriends", output);
+        Assert.Contains("_GetChallenges {", output);
+        Assert.Contains("_GetFriends {", output);
         Assert.Contains("[scene] Gameplay", output);
         Assert.Contains("Questions get harder as you progress up the Money Tree", output);
         Assert.Contains("\"device-1\":{\"playerId\":\"device-1\"", File.ReadAllText(Path.Combine(data, "server-store.json")));
@@ -192,7 +192,7 @@ click ExitGame.ProceedToExit
         Assert.Contains("vibrationText: OFF", shows[2]);
         Assert.Contains("[url] https://www.publisher.example/corp/privacy.html", output);
         Assert.Contains("[url] https://www.publisher.example/corp/tos.html", output);
-        Assert.Contains("[url] http://cdn.publisher.example/games/wwtbam/en-us/content/prod/FAQ.html", output);
+        Assert.Contains("/content/prod/FAQ.html", output);
         Assert.Contains("[url] mailto:support@publisher.example", output);
         // Closed with its button, the settings panel gives the back key back to the exit popup.
         Assert.Contains("[show] Canvas/ExitGame(Clone)", shows[3]);

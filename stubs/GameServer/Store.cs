@@ -29,15 +29,15 @@ namespace GameServer
         JsonArray Challenges => data["challenges"].AsArray();
         JsonObject Friends => data["friends"].AsObject();
 
-        // The endpoint's answer (JSON text), or null for an unknown endpoint.
+        // The endpoint's answer (JSON text), or null for an unknown endpoint (named after the game's prefix).
         public string Answer(string endpoint, string body)
         {
             lock (data)
             {
                 JsonNode b = string.IsNullOrEmpty(body) ? null : JsonNode.Parse(body);
-                switch (endpoint)
+                switch (endpoint.Substring(endpoint.IndexOf('_') + 1))
                 {
-                    case "Millionaire_GetPlayerData":
+                    case "GetPlayerData":
                     {
                         var player = Players[S(b["playerData"], "playerid")];
                         if (player == null)
@@ -45,19 +45,19 @@ namespace GameServer
                         var text = new JsonObject { ["playerdata"] = player.DeepClone() }.ToJsonString(Json);
                         return new JsonObject { ["playerData"] = text }.ToJsonString(Json);
                     }
-                    case "Millionaire_SetPlayerData":
+                    case "SetPlayerData":
                         Players[S(b["playerData"], "playerid")] = b["playerData"]["playerdata"].DeepClone();
                         return Save("{}");
-                    case "Millionaire_GetChallenges":
+                    case "GetChallenges":
                     {
                         string id = S(b, "playerid"), type = S(b, "ofType");
                         var list = Challenges.Where(c => (S(c, "p1Id") == id || S(c, "p2Id") == id)
                             && (type == "all" || (int)c["isArchived"] == (type == "archived" ? 1 : 0)));
                         return new JsonObject { ["result"] = "OK", ["challenges"] = new JsonArray(list.Select(c => c.DeepClone()).ToArray()) }.ToJsonString(Json);
                     }
-                    case "Millionaire_SetChallenge":
+                    case "SetChallenge":
                         return SetChallenge(b);
-                    case "Millionaire_SetFriend":
+                    case "SetFriend":
                     {
                         var list = (Friends[S(b, "p1Id")] ??= new JsonArray()).AsArray();
                         var known = list.FirstOrDefault(f => S(f, "playerId") == S(b, "p2Id"));
@@ -67,7 +67,7 @@ namespace GameServer
                             list.Add(new JsonObject { ["playerId"] = S(b, "p2Id"), ["name"] = S(b, "p2Name") });
                         return Save("{\"result\":\"OK\"}");
                     }
-                    case "Millionaire_GetFriends":
+                    case "GetFriends":
                         return new JsonObject { ["friends"] = Friends[S(b, "playerid")]?.DeepClone() ?? new JsonArray() }.ToJsonString(Json);
                 }
                 return null;
