@@ -180,9 +180,7 @@ click SettingsPanel.OnExitClick
 key Escape
 wait 1
 show
-click ExitGame.CancelExit
-key Escape
-click ExitGame.ProceedToExit
+quit
 ", "--data", data);
         string[] shows = output.Split("[show] scene Main");
         Assert.Contains("[show] music: menuMusic", shows[1]);
@@ -197,9 +195,20 @@ click ExitGame.ProceedToExit
         // Closed with its button, the settings panel gives the back key back to the exit popup.
         Assert.Contains("[show] Canvas/ExitGame(Clone)", shows[3]);
         Assert.Contains("[vibrate]", output);
-        Assert.Contains("[app] quit", output);
         string saved = File.ReadAllText(Path.Combine(data, "PlayerData", "PlayerData"));
         Assert.Contains("\"isMusicOn\":false,\"isSoundsOn\":false,\"isVibrationOn\":true", saved);
+    }
+
+    [Fact]
+    public void BackKeyOnMainOffersExitThatCancelsOrQuits()
+    {
+        string data = ExampleRun.NewDataFolder();
+        ExampleRun.SeedPlayer(data, "device-1", "Ann");
+        string output = ExampleRun.Run("wait 8\nkey Escape\nwait 1\nshow\nclick ExitGame.CancelExit\nwait 1\nshow\nkey Escape\nclick ExitGame.ProceedToExit\n", "--data", data);
+        string[] shows = output.Split("[show] scene Main");
+        Assert.Contains("[show] Canvas/ExitGame(Clone)", shows[1]);
+        Assert.DoesNotContain("ExitGame(Clone)", shows[2]);
+        Assert.EndsWith("> click ExitGame.ProceedToExit\n[app] quit\n", output);
     }
 
     [Fact]
