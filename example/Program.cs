@@ -30,6 +30,9 @@ static class Program
         Host.PersistentDataPath = data;
         Host.StreamingAssetsPath = Path.GetFullPath(Setting(settings, "streaming", "GAME_STREAMING", Path.Combine(AppContext.BaseDirectory, "StreamingAssets")));
         Host.DeviceId = Setting(settings, "device", "GAME_DEVICE", "device-1");
+        string[] screen = Setting(settings, "screen", "GAME_SCREEN", "1080x1920").Split('x');
+        Host.ScreenWidth = int.Parse(screen[0]);
+        Host.ScreenHeight = int.Parse(screen[1]);
         Host.Verbose = settings.ContainsKey("verbose");
         speed = float.Parse(Setting(settings, "speed", "GAME_SPEED", "0"), System.Globalization.CultureInfo.InvariantCulture);
         string rules = Setting(settings, "rules", "GAME_MATCH_RULES", null);
