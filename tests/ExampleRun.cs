@@ -3,6 +3,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 
 static class ExampleRun
 {
@@ -23,6 +25,10 @@ static class ExampleRun
         File.WriteAllText(Path.Combine(dataDir, "server-store.json"), "{\"players\":{\"" + deviceId + "\":{\"playerId\":\"" + deviceId
             + "\",\"userName\":\"" + name + "\",\"canShowTutorial\":false,\"isFirstlaunch\":false}}}");
     }
+
+    // The text of the last shown object whose path ends with name, as a number ("1,370", "-10").
+    public static int Shown(string output, string name) =>
+        int.Parse(Regex.Matches(output, Regex.Escape(name) + ": (-?[\\d,]+)").Last().Groups[1].Value.Replace(",", ""));
 
     // Runs the commands with the given settings (e.g. "--data", dir, "--device", id).
     public static string Run(string commands, params string[] settings)

@@ -79,7 +79,7 @@ public class FriendsTests
         Serve(rest: AnnBob);
         string o = Run("dev-a", Challenge + Right + WalkAway + Send + Close + Friends + "show\nclick RemindFriend.OnRemindClicked\n"
             + "click ChallengeFriend.OnChallengeClicked\nwait 12\n" + WalkAway + Send);
-        int score = Shown(o.Substring(0, o.IndexOf("OnRemindClicked")), "GameOverScreen(Clone)/scoreText");
+        int score = ExampleRun.Shown(o.Substring(0, o.IndexOf("OnRemindClicked")), "GameOverScreen(Clone)/scoreText");
         Assert.Matches("\"Waiting\",\"score\":\"" + score + "\",\"questionIds\":\"1\\d\\d(,\\d+){14}\",\"epochId\":\"0\"", o);
         Assert.Contains("\"dev-b\"},\"tag\":\"challenge-android\",\"pushPayload\":{\"message\":\"Ann has challenged you", o);
         Assert.Contains("contentChallenge/FriendStatus_Challenge(Clone)/name: Bob", o);
@@ -103,7 +103,7 @@ public class FriendsTests
         string played = o.Substring(o.IndexOf("> click ChallengeRespond"));
         var c = Store["challenges"][0];
         Assert.All(((string)c["questionIds"]).Split(','), id => Assert.Contains("/Q" + id + ".enc", played));
-        int score = Shown(o, "player_1_Score");
+        int score = ExampleRun.Shown(o, "player_1_Score");
         Assert.Contains("titleText: Bob WON !", o);
         Assert.Contains("Player_2_Score: 0", o);
         Assert.Equal("WON", (string)c["p2Status"]);
@@ -151,8 +151,4 @@ public class FriendsTests
         Assert.Equal("LOST", (string)Store["challenges"][0]["p2Status"]);
         Assert.Equal(1, (int)Store["challenges"][0]["isArchived"]);
     }
-
-    // The text of the last shown object whose path ends with name, as a number.
-    static int Shown(string output, string name) =>
-        int.Parse(Regex.Matches(output, Regex.Escape(name) + ": ([\\d,]+)").Last().Groups[1].Value.Replace(",", ""));
 }

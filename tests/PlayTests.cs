@@ -29,9 +29,6 @@ public class PlayTests
 
     static string Answer(int i) => "click OptionManager.OnOptionClicked " + i + " optionsList[" + i + "]\nclick ConfirmAnswer.OnConfirmClick\n";
 
-    // The text of the last shown object whose path ends with name, as a number ("1,370", "-10").
-    static int Shown(string output, string name) =>
-        int.Parse(Regex.Matches(output, Regex.Escape(name) + ": (-?[\\d,]+)").Last().Groups[1].Value.Replace(",", ""));
 
     static int[] Countdowns(string output) =>
         Regex.Matches(output, "countDownTimer: (\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
@@ -49,9 +46,9 @@ public class PlayTests
         Assert.Contains("[skillz] score 100", output);
         Assert.Contains("question:  Question number 2 here?", output);
         // The time runs out on question 2: 10 % of 100 is taken.
-        Assert.Equal(-10, Shown(output, "penalityScoreText"));
-        int total = Shown(output, "GameOverScreen(Clone)/scoreText");
-        Assert.Equal(100 + Shown(output, "bonusScoreText") - 10, total);
+        Assert.Equal(-10, ExampleRun.Shown(output, "penalityScoreText"));
+        int total = ExampleRun.Shown(output, "GameOverScreen(Clone)/scoreText");
+        Assert.Equal(100 + ExampleRun.Shown(output, "bonusScoreText") - 10, total);
         Assert.Matches("\\[skillz\\] final score " + total + "\n\\[scene\\] Main", output);
     }
 
@@ -64,7 +61,7 @@ public class PlayTests
         Assert.Contains("[tap] ExitGame.CancelExit: nothing on screen", output);
         Assert.Contains("[skillz] match begins 2", output);
         // A wrong first answer: nothing to lose, no penalty.
-        Assert.Equal(0, Shown(output, "penalityScoreText"));
+        Assert.Equal(0, ExampleRun.Shown(output, "penalityScoreText"));
         Assert.Contains("[skillz] final score 0", output);
     }
 
@@ -80,10 +77,10 @@ public class PlayTests
         Assert.Contains("[skillz] score 200\n", output);
         Assert.Contains("UIController/scoreText: 300", output);
         int[] left = Countdowns(output);
-        Assert.Equal(200, Shown(output, "pointScoreText"));
-        Assert.Equal(10 * (left[0] + left[1]), Shown(output, "bonusScoreText"));
-        Assert.Equal(-20, Shown(output, "penalityScoreText"));
-        Assert.Equal(200 + 10 * (left[0] + left[1]) - 20, Shown(output, "GameOverScreen(Clone)/scoreText"));
+        Assert.Equal(200, ExampleRun.Shown(output, "pointScoreText"));
+        Assert.Equal(10 * (left[0] + left[1]), ExampleRun.Shown(output, "bonusScoreText"));
+        Assert.Equal(-20, ExampleRun.Shown(output, "penalityScoreText"));
+        Assert.Equal(200 + 10 * (left[0] + left[1]) - 20, ExampleRun.Shown(output, "GameOverScreen(Clone)/scoreText"));
     }
 
     [Fact]
@@ -95,8 +92,8 @@ public class PlayTests
         Assert.Contains("UIController/scoreText: 1 MILLION", output);
         Assert.Contains("[skillz] score 1000000", output);
         Assert.Contains("MillionaireScreen(Clone)/displayText: 1 MILLION", output);
-        Assert.Equal(1000000, Shown(output, "pointScoreText"));
-        Assert.Equal(0, Shown(output, "penalityScoreText"));
+        Assert.Equal(1000000, ExampleRun.Shown(output, "pointScoreText"));
+        Assert.Equal(0, ExampleRun.Shown(output, "penalityScoreText"));
         Assert.Contains("\"AnsweredQuestions\":5,", output);
     }
 
@@ -138,9 +135,9 @@ public class PlayTests
         // Five seconds close the panel; the question timer stood still while it was open.
         Assert.DoesNotContain("ConfirmExit(Clone)", shows[4]);
         Assert.True(Countdowns(shows[4])[0] >= Countdowns(shows[3])[0] - 1);
-        Assert.Equal(0, Shown(output, "penalityScoreText"));
-        int total = Shown(output, "GameOverScreen(Clone)/scoreText");
-        Assert.Equal(200 + Shown(output, "bonusScoreText"), total);
+        Assert.Equal(0, ExampleRun.Shown(output, "penalityScoreText"));
+        int total = ExampleRun.Shown(output, "GameOverScreen(Clone)/scoreText");
+        Assert.Equal(200 + ExampleRun.Shown(output, "bonusScoreText"), total);
         Assert.Contains("\"PenaltyScore\":0,\"QuestionsScore\":200,\"WalkAway\":\"True\"", output);
         Assert.Contains("[skillz] final score " + total, output);
     }
