@@ -149,11 +149,11 @@ static class Scenes
         { "TutorialQuestionPanel", n => Prefab(n) },
         { "TutorialSubmitAnswerPanel", n => Prefab(n) },
         { "TutorialEndPanel", n => Prefab(n) },
-        { "MyBestBoard", n => Prefab(n) },
+        { "MyBestBoard", n => Prefab(n, typeof(MyBestBoard)) },
         { "TutorialChallenge", n => Prefab(n, typeof(TPrizeScript)) },
         { "Play4PrizesPupup", n => Prefab(n, typeof(TPrizeScript)) },
         { "Challenge_Friends", n => Prefab(n, typeof(ChallengeFriendsView)) },
-        { "EnterNamePanel", n => Prefab(n, typeof(UserNamePanel)) },
+        { "EnterNamePanel", NamePanel },
         { "ExitGame", n => Prefab(n, typeof(ExitGame)) },
         { "LeaderBoard", n => Prefab(n, typeof(LeaderBoard)) },
         { "Question", n => Prefab(n, typeof(Animator), typeof(DisplayQuestion)) },
@@ -176,6 +176,15 @@ static class Scenes
         {
             Fill(behaviour);
         }
+        return root;
+    }
+
+    // The name field calls GetName when its text changes, as the panel's prefab wires it.
+    static GameObject NamePanel(string name)
+    {
+        GameObject root = Prefab(name, typeof(UserNamePanel));
+        var panel = root.GetComponent<UserNamePanel>();
+        panel.userinput.onValueChanged.AddListener(panel.GetName);
         return root;
     }
 

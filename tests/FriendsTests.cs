@@ -14,6 +14,8 @@ public class FriendsTests
     const string WalkAway = "click UIController.OnExitButtonClick\nclick ConfirmExit.ExitGame\nwait 4\nshow\n";
     const string Send = "click GameOver.OnSubmitButtonClick\nwait 1\n", Close = "click TPrizeScript.OnButtonClick\nwait 2\n";
     const string AnnBob = ",\"friends\":{\"dev-a\":[{\"playerId\":\"dev-b\",\"name\":\"Bob\"}],\"dev-b\":[{\"playerId\":\"dev-a\",\"name\":\"Ann\"}]}";
+    const string Scores = "{\"Score\":450,\"Date\":\"1/5/2026\\n9:10:00 AM\"},{\"Score\":1320,\"Date\":\"2/6/2026\\n8:20:00 PM\"},"
+        + "{\"Score\":75,\"Date\":\"3/7/2026\\n7:30:00 AM\"}";
     string dir = ExampleRun.NewDataFolder(), server;
 
     static string P(string id, string name, string more = "") =>
@@ -33,7 +35,7 @@ public class FriendsTests
             + (g * 100 + n) + ",\"clue\":\"Q" + g + "?\",\"subject\":[],\"grade\":" + g + ",\"keywords\":[],\"answers\":["
             + "{\"text\":\"Right\",\"correct\":true}" + string.Concat(Enumerable.Repeat(",{\"text\":\"Wrong\",\"correct\":false}", 3)) + "]}"));
         File.WriteAllText(Path.Combine(content, "questions.json"), "{\"questions\":[" + string.Join(",", questions) + "]}");
-        File.WriteAllText(Path.Combine(dir, "store.json"), "{\"players\":{" + P("dev-a", "Ann", ",\"playerScores\":[{\"Score\":300}],\"playerBestscore\":300")
+        File.WriteAllText(Path.Combine(dir, "store.json"), "{\"players\":{" + P("dev-a", "Ann", ",\"playerScores\":[" + Scores + "],\"playerBestscore\":1320")
             + "," + P("dev-b", "Bob", ",\"playerBestscore\":700") + players + "}" + rest + "}");
         server = GameServer.Server.Start(content, Path.Combine(dir, "store.json"));
     }
@@ -67,10 +69,12 @@ public class FriendsTests
         Run("dev-b", "click UnityDeeplinks.onDeeplink " + link + "\nwait 1\n");
         Assert.Equal("Ann", (string)Store["friends"]["dev-b"][0]["name"]);
         Assert.Equal("Bob", (string)Store["friends"]["dev-a"][0]["name"]);
-        string o = Run("dev-c", "click UnityDeeplinks.onDeeplink " + link + "\nwait 1\nclick UserNamePanel.GetName Cid\nclick UserNamePanel.OnOkButtonClick\nwait 1\n");
+        // A second link before the name: the later one stands.
+        string o = Run("dev-c", "click UnityDeeplinks.onDeeplink " + link + "\nclick UnityDeeplinks.onDeeplink " + link.Replace("a=Ann&b=dev-a", "a=Bob&b=dev-b")
+            + "\nwait 1\nclick UserNamePanel.GetName Cid\nclick UserNamePanel.OnOkButtonClick\nwait 1\n");
         Assert.True(o.IndexOf("_SetFriend {") > o.IndexOf("> click UserNamePanel.OnOkButtonClick"));
-        Assert.Equal("Ann", (string)Store["friends"]["dev-c"][0]["name"]);
-        Assert.Equal("Cid", (string)Store["friends"]["dev-a"][1]["name"]);
+        Assert.Equal("Bob", (string)Store["friends"]["dev-c"].AsArray().Single()["name"]);
+        Assert.Equal("Cid", (string)Store["friends"]["dev-b"][1]["name"]);
     }
 
     [Fact]
@@ -132,10 +136,12 @@ public class FriendsTests
     {
         Serve("," + P("dev-c", "Cid", ",\"playerBestscore\":100") + "," + P("dev-d", "Dan"),
             ",\"friends\":{\"dev-a\":[{\"playerId\":\"dev-b\",\"name\":\"Bob\"},{\"playerId\":\"dev-c\",\"name\":\"Cid\"}]}");
-        string o = Run("dev-a", "click MainScreenUIController.OnLeaderBoardClick\nwait 1\nshow\nclick LeaderBoard.OnMyBestClick\n"
-            + "click LeaderBoard.ShareLeaderBoard\nwait 1\nclick LeaderBoard.OnPrizeButtonClick\nwait 2\n");
-        Assert.Matches("(?s)rank: 1\n.*name: Bob\n.*score: 700\n.*rank: 2\n.*name: Ann\n.*score: 300\n.*rank: 3\n.*name: Cid\n.*score: 100\n", o);
+        string o = Run("dev-a", "click MainScreenUIController.OnLeaderBoardClick\nwait 1\nshow\nclick LeaderBoard.OnMyBestClick\nwait 1\nshow\n"
+            + "click MyBestBoard.OnExitClick\nwait 1\nshow\nclick LeaderBoard.ShareLeaderBoard\nwait 1\nclick LeaderBoard.OnPrizeButtonClick\nwait 2\n");
+        Assert.Matches("(?s)rank: 1\n.*name: Ann\n.*score: 1320\n.*rank: 2\n.*name: Bob\n.*score: 700\n.*rank: 3\n.*name: Cid\n.*score: 100\n", o);
         Assert.Contains("createEvent MyBest", o);
+        Assert.Matches("MyBestBoard\\(Clone\\)/bestScore: 1,320\n.*MyBestBoard\\(Clone\\)/date: 2/6/2026 8:20:00 PM\n", o);
+        Assert.Single(Regex.Matches(o, "MyBestBoard\\(Clone\\)/bestScore"));
         Assert.Contains("[share] Here's my current position", o);
         Assert.Matches("\\[skillz\\] launch\n\\[scene\\] Main\n(.*\n)*\\[skillz\\] match begins 1\n(.*\n)*.*Skillz_StartGame", o);
         Assert.Contains("[alert] Challenge your friends and see how you rank against them", Run("dev-d", "click MainScreenUIController.OnLeaderBoardClick\nwait 1\n"));

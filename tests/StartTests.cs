@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class StartTests
@@ -137,10 +138,9 @@ show
         string data = ExampleRun.NewDataFolder();
         ExampleRun.SeedPlayer(data, "device-1", "");
         string output = ExampleRun.Run(@"wait 8
-click UserNamePanel.GetName """"
 click UserNamePanel.OnOkButtonClick
 wait 1
-click UserNamePanel.GetName Ann
+call UserNamePanel.GetName Bo Li
 click UserNamePanel.OnOkButtonClick
 wait 1
 show
@@ -148,15 +148,16 @@ click MainScreenUIController.OnSettingsClick
 click SettingsPanel.OnProfileButtonClick
 wait 1
 show
-click UserNamePanel.GetName Bea
 click UserNamePanel.OnOkButtonClick
 quit
 ", "--data", data);
         Assert.Contains("[alert] Please Enter your Name", output);
-        Assert.Contains("[analytics] setUserInfo {\"userName\":\"Ann\"}", output);
-        Assert.Contains("[show] Canvas/EnterNamePanel(Clone)/userinput (input): Ann", output);
-        Assert.Contains("[analytics] setUserInfo {\"userName\":\"Bea\"}", output);
-        Assert.Contains("\"userName\":\"Bea\"", File.ReadAllText(Path.Combine(data, "PlayerData", "PlayerData")));
+        Assert.Contains("[show] Canvas/EnterNamePanel(Clone)/userinput (input): Bo Li", output);
+        Assert.Equal(2, Regex.Matches(output, Regex.Escape("[analytics] setUserInfo {\"userName\":\"Bo Li\"}")).Count);
+        Assert.Contains("\"userName\":\"Bo Li\"", File.ReadAllText(Path.Combine(data, "PlayerData", "PlayerData")));
+        // The next start sends the name to the server as typed.
+        ExampleRun.Run("wait 8\nquit\n", "--data", data);
+        Assert.Contains("\"userName\":\"Bo Li\"", File.ReadAllText(Path.Combine(data, "server-store.json")));
     }
 
     [Fact]

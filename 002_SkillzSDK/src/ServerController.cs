@@ -754,7 +754,7 @@ public class ServerController : MonoBehaviour {
         string playerDataAsJson = JsonUtility.ToJson(playerData);
         string playerDataPayload = "{\"time\":\"" + cur_time + "\","
                                     + "\"playerid\":\"" + playerData.playerId + "\","
-                                    + "\"playerdata\":" + playerDataAsJson.Replace(" ", string.Empty) + "}";
+                                    + "\"playerdata\":" + playerDataAsJson + "}";
 
         string body = "{\"signature\":\"" + GenerateSignature(playerData.playerId, cur_time) + "\"," 
                         + "\"playerData\":" + playerDataPayload + "}";

@@ -37,9 +37,8 @@ public class UnityDeeplinks : MonoBehaviour {
 		else
 		{
 			// Stored until a name is entered; UserNamePanel sends them once it holds both keys.
-			// Add throws if a key is already present.
-			Globals.Instance.friendDetailsFromDeepLink.Add ("name", result [0]);
-			Globals.Instance.friendDetailsFromDeepLink.Add ("udid", result [1]);
+			Globals.Instance.friendDetailsFromDeepLink ["name"] = result [0];
+			Globals.Instance.friendDetailsFromDeepLink ["udid"] = result [1];
 
 		}
 

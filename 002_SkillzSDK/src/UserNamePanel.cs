@@ -28,9 +28,7 @@ public class UserNamePanel : MonoBehaviour
 	public void OnOkButtonClick()
 	{
 		SoundSFXManager.Instance.PlaySfx("sfx_tap menu option", false);
-		// userName stays null until GetName is called, and null is not equal to string.Empty, so a
-		// panel never edited passes this check.
-		if (userName != string.Empty)
+		if (!string.IsNullOrEmpty(userName))
 		{	
 			Data.Instance.isFirstlaunch = false;
 			Globals.Instance.userName = userName;

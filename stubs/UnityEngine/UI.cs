@@ -29,7 +29,37 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        // Unity's value-changed event: its listeners are called when text is set to a different value.
+        public class OnChangeEvent
+        {
+            System.Action<string> listeners;
+
+            public void AddListener(System.Action<string> call)
+            {
+                listeners += call;
+            }
+
+            public void Invoke(string value)
+            {
+                listeners?.Invoke(value);
+            }
+        }
+
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        string value = "";
+
+        public string text
+        {
+            get { return value; }
+            set
+            {
+                if (this.value != (value ?? ""))
+                {
+                    this.value = value ?? "";
+                    onValueChanged.Invoke(this.value);
+                }
+            }
+        }
     }
 
     public class ScrollRect : Behaviour
