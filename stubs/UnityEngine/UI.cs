@@ -46,17 +46,18 @@ namespace UnityEngine.UI
         }
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        string value = "";
+        string current = "";
 
         public string text
         {
-            get { return value; }
+            get { return current; }
             set
             {
-                if (this.value != (value ?? ""))
+                string next = value ?? "";
+                if (current != next)
                 {
-                    this.value = value ?? "";
-                    onValueChanged.Invoke(this.value);
+                    current = next;
+                    onValueChanged.Invoke(next);
                 }
             }
         }
