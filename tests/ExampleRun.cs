@@ -30,14 +30,22 @@ static class ExampleRun
     public static int Shown(string output, string name) =>
         int.Parse(Regex.Matches(output, Regex.Escape(name) + ": (-?[\\d,]+)").Last().Groups[1].Value.Replace(",", ""));
 
-    // Runs the commands with the given settings (e.g. "--data", dir, "--device", id).
+    // Runs the commands with the given settings (e.g. "--data", dir, "--device", id); a setting
+    // NAME=value goes to the environment (e.g. "LC_ALL=de_DE.UTF-8").
     public static string Run(string commands, params string[] settings)
     {
         var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
         info.ArgumentList.Add(Dll);
         foreach (string s in settings)
         {
-            info.ArgumentList.Add(s);
+            if (Regex.IsMatch(s, "^[A-Z_]+="))
+            {
+                info.Environment[s.Substring(0, s.IndexOf('='))] = s.Substring(s.IndexOf('=') + 1);
+            }
+            else
+            {
+                info.ArgumentList.Add(s);
+            }
         }
         using var process = Process.Start(info);
         process.ErrorDataReceived += (o, e) => { };

@@ -21,9 +21,9 @@ public class FriendsTests
     static string P(string id, string name, string more = "") =>
         $"\"{id}\":{{\"playerId\":\"{id}\",\"userName\":\"{name}\",\"canShowTutorial\":false,\"isFirstlaunch\":{(name == "" ? "true" : "false")}{more}}}";
 
-    static string Live(string p2, int p1Score, int p2Score, string p2Status, int epoch) => "{\"p1Id\":\"dev-a\",\"p2Id\":\"" + p2
+    static string Live(string p2, string p2Name, int p1Score, int p2Score, string p2Status, int epoch) => "{\"p1Id\":\"dev-a\",\"p2Id\":\"" + p2
         + "\",\"createdOn\":\"2026-01-01T00:00:00Z\",\"p1Score\":" + p1Score + ",\"p2Score\":" + p2Score + ",\"p1Status\":\"Waiting\",\"p2Status\":\""
-        + p2Status + "\",\"p1Name\":\"Ann\",\"p2Name\":\"x\",\"questionIds\":\"101\",\"epochId\":" + epoch + ",\"isArchived\":0}";
+        + p2Status + "\",\"p1Name\":\"Ann\",\"p2Name\":\"" + p2Name + "\",\"questionIds\":\"101\",\"epochId\":" + epoch + ",\"isArchived\":0}";
 
     // Seeds the store (Ann dev-a, Bob dev-b, and more players) and the content, then starts the server.
     void Serve(string players = "", string rest = "")
@@ -59,6 +59,9 @@ public class FriendsTests
         Assert.Matches(@"\[ad\] interstitial shown\n\[scene\] Main", o);
         // Friend 1 was played: the next practice opponent is Friend 2.
         Assert.Contains("\"dummyPlayer\":2", File.ReadAllText(Path.Combine(dir, "dev-a/PlayerData/PlayerData")));
+        // A completed share from the phone starts a practice challenge, whose questions load on Start.
+        o = Run("dev-a", "call MainScreenUIController.ShareCompletionHandler YES\nwait 1\nclick StartGameMenu.OnStartButtonClick\nwait 3\n");
+        Assert.Contains("[scene] Gameplay", o);
     }
 
     [Fact]
@@ -75,6 +78,9 @@ public class FriendsTests
         Assert.True(o.IndexOf("_SetFriend {") > o.IndexOf("> click UserNamePanel.OnOkButtonClick"));
         Assert.Equal("Bob", (string)Store["friends"]["dev-c"].AsArray().Single()["name"]);
         Assert.Equal("Cid", (string)Store["friends"]["dev-b"][1]["name"]);
+        // A name with quotes and an accent reaches the server as it was written.
+        Run("dev-b", "click UnityDeeplinks.onDeeplink " + link.Replace("a=Ann&b=dev-a", "a=" + System.Uri.EscapeDataString("Zoë \"Jo\"") + "&b=dev-e") + "\nwait 1\n");
+        Assert.Equal("Zoë \"Jo\"", (string)Store["friends"]["dev-b"][2]["name"]);
     }
 
     [Fact]
@@ -93,6 +99,9 @@ public class FriendsTests
         var c = Store["challenges"].AsArray().Single();
         Assert.Contains("\"score\":\"0\",\"questionIds\":\"" + c["questionIds"] + "\",\"epochId\":\"" + c["epochId"] + "\"", o);
         Assert.Contains("NotificationImage(Clone)/notificationCounttext: 1", Run("dev-b", "show\n"));
+        // A challenge gone from the server leaves the waiting tab at the next refresh.
+        o = Run("dev-a", "call ServerController.DeleteChallenge true dev-a dev-b\nwait 1\npause\nresume\nwait 1\n" + Friends + "show\n");
+        Assert.DoesNotContain("FriendStatus_Waiting", o);
     }
 
     [Fact]
@@ -119,13 +128,13 @@ public class FriendsTests
     [Fact]
     public void Job13_ResultsTabWonTieLost_ArchivedAndKeptInPlayerData()
     {
-        Serve("," + P("dev-c", "Cid") + "," + P("dev-d", "Dan"), AnnBob + ",\"challenges\":[" + Live("dev-b", 500, 200, "LOST", 1000) + ","
-            + Live("dev-c", 300, 300, "TIE", 1001) + "," + Live("dev-d", 100, 400, "WON", 1002) + "]");
-        const string rows = "(?s)opponentName: Ann\n.*status: WON\n.*playerScore: 500\n.*opponentScore: 200\n.*opponentName: Match\n.*status: TIE\n.*"
-            + "playerScore: 300\n.*opponentScore: 300\n.*opponentName: Ann\n.*status: LOST\n.*playerScore: 100\n.*opponentScore: 400";
+        Serve("," + P("dev-c", "Cid") + "," + P("dev-d", "Dan"), AnnBob + ",\"challenges\":[" + Live("dev-b", "Bob", 500, 200, "LOST", 1000) + ","
+            + Live("dev-c", "Cid", 300, 300, "TIE", 1001) + "," + Live("dev-d", "Dan", 100, 400, "WON", 1002) + "]");
+        const string rows = "(?s)opponentName: Bob\n.*status: WON\n.*playerScore: 500\n.*opponentScore: 200\n.*opponentName: Match\n.*status: TIE\n.*"
+            + "playerScore: 300\n.*opponentScore: 300\n.*opponentName: Dan\n.*status: LOST\n.*playerScore: 100\n.*opponentScore: 400";
         Assert.Matches(rows, Run("dev-a", Friends + "show\n"));
         Assert.All(Store["challenges"].AsArray(), c => Assert.Equal(1, (int)c["isArchived"]));
-        Assert.Contains("{\"p1ChallengeScores\":500,\"p2ChallengeScores\":200,\"opponentNames\":\"x\"", Store["players"]["dev-a"].ToJsonString());
+        Assert.Contains("{\"p1ChallengeScores\":500,\"p2ChallengeScores\":200,\"opponentNames\":\"Bob\"", Store["players"]["dev-a"].ToJsonString());
         string o = Run("dev-a", Friends + "show\n");
         Assert.Matches(rows, o);
         Assert.DoesNotContain("SetChallenge", o);
@@ -150,10 +159,10 @@ public class FriendsTests
     [Fact]
     public void ExpiredChallenge_LostByResponderAndArchived()
     {
-        Serve(rest: AnnBob + ",\"challenges\":[" + Live("dev-b", 500, 0, "", 1003) + "]");
+        Serve(rest: AnnBob + ",\"challenges\":[" + Live("dev-b", "Bob", 500, 0, "", 1003) + "]");
         string o = Run("dev-b", Friends + "show\n");
         Assert.DoesNotContain("FriendStatus_Respond", o);
-        Assert.Matches("(?s)status: LOST\n.*playerScore: 0\n.*opponentScore: 500", o);
+        Assert.Matches("(?s)opponentName: Ann\n.*status: LOST\n.*playerScore: 0\n.*opponentScore: 500", o);
         Assert.Equal("LOST", (string)Store["challenges"][0]["p2Status"]);
         Assert.Equal(1, (int)Store["challenges"][0]["isArchived"]);
     }

@@ -11,7 +11,7 @@ public class PlayTests
     const string Rules = "{\"millionaire_questions\":\"5\",\"millionaire_answer_length\":\"10\"}";
     const string Start = "click StartGameMenu.OnStartButtonClick\nwait 8\n";
 
-    static string Play(string commands, string rules = Rules)
+    static string Play(string commands, string rules = Rules, string culture = "C.UTF-8")
     {
         string data = ExampleRun.NewDataFolder(), cdn = Path.Combine(data, "cdn"), rulesFile = Path.Combine(data, "rules.json");
         Directory.CreateDirectory(cdn);
@@ -24,7 +24,7 @@ public class PlayTests
         File.WriteAllText(rulesFile, rules);
         ExampleRun.SeedPlayer(data, "dev-p", "Ann");
         return ExampleRun.Run("wait 10\nclick MainScreenUIController.LoadGameWithMoney\nwait 1\n" + commands + "quit\n",
-            "--data", data, "--device", "dev-p", "--content", cdn, "--rules", rulesFile);
+            "--data", data, "--device", "dev-p", "--content", cdn, "--rules", rulesFile, "LC_ALL=" + culture);
     }
 
     static string Answer(int i) => "click OptionManager.OnOptionClicked " + i + " optionsList[" + i + "]\nclick ConfirmAnswer.OnConfirmClick\n";
@@ -63,6 +63,9 @@ public class PlayTests
         // A wrong first answer: nothing to lose, no penalty.
         Assert.Equal(0, ExampleRun.Shown(output, "penalityScoreText"));
         Assert.Contains("[skillz] final score 0", output);
+        // Where the decimal separator is a comma, the match fee is still read with its point.
+        output = Play("click StartGameMenu.OnStartButtonClick\nwait 1\n", "{\"match_fee\":\"$2.5\"}", "de_DE.UTF-8");
+        Assert.Contains("\"MatchFee\":2.5,", output);
     }
 
     [Fact]

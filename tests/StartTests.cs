@@ -140,7 +140,7 @@ show
         string output = ExampleRun.Run(@"wait 8
 click UserNamePanel.OnOkButtonClick
 wait 1
-call UserNamePanel.GetName Bo Li
+call UserNamePanel.GetName Bo Lí
 click UserNamePanel.OnOkButtonClick
 wait 1
 show
@@ -152,12 +152,12 @@ click UserNamePanel.OnOkButtonClick
 quit
 ", "--data", data);
         Assert.Contains("[alert] Please Enter your Name", output);
-        Assert.Contains("[show] Canvas/EnterNamePanel(Clone)/userinput (input): Bo Li", output);
-        Assert.Equal(2, Regex.Matches(output, Regex.Escape("[analytics] setUserInfo {\"userName\":\"Bo Li\"}")).Count);
-        Assert.Contains("\"userName\":\"Bo Li\"", File.ReadAllText(Path.Combine(data, "PlayerData", "PlayerData")));
+        Assert.Contains("[show] Canvas/EnterNamePanel(Clone)/userinput (input): Bo Lí", output);
+        Assert.Equal(2, Regex.Matches(output, Regex.Escape("[analytics] setUserInfo {\"userName\":\"Bo Lí\"}")).Count);
+        Assert.Contains("\"userName\":\"Bo Lí\"", File.ReadAllText(Path.Combine(data, "PlayerData", "PlayerData")));
         // The next start sends the name to the server as typed.
         ExampleRun.Run("wait 8\nquit\n", "--data", data);
-        Assert.Contains("\"userName\":\"Bo Li\"", File.ReadAllText(Path.Combine(data, "server-store.json")));
+        Assert.Contains("\"userName\":\"Bo Lí\"", File.ReadAllText(Path.Combine(data, "server-store.json")));
     }
 
     [Fact]

@@ -170,7 +170,7 @@ public class ChallengeFriendsView : MonoBehaviour
             p2Score = player1Score;
         }
 
-        challengeResult.opponentName.text = Data.Instance.userName;
+        challengeResult.opponentName.text = opponentName;
 
         //Setting status
         if(GetStatus(p1Score, p2Score) == "WON")        challengeResult.status.color = new Color(0.6117647f, 0.78039217f, 0.19607843f);
@@ -187,13 +187,13 @@ public class ChallengeFriendsView : MonoBehaviour
 
         challengeResult.gameObject.transform.SetParent(contentResult.transform, false);
 
-        // New results are stored with the scores already in local-player order, while p1Id and
-        // p2Id keep their original order.
+        // New results are stored in their original order, scores with p1Id and p2Id, and reordered
+        // again when shown.
         if(deleteChallenge)
         {
             ChallengeData challengeData = new ChallengeData();
-            challengeData.p1ChallengeScores = p1Score;
-            challengeData.p2ChallengeScores = p2Score;
+            challengeData.p1ChallengeScores = player1Score;
+            challengeData.p2ChallengeScores = player2Score;
             challengeData.opponentNames = opponentName;
             challengeData.p1Id = p1Id;
             challengeData.p2Id = p2Id;

@@ -69,7 +69,7 @@ public class ClueManager : MonoBehaviour
     {
 		Hashtable h = GetData();
 		questionList.Clear();
-		if(h.ContainsKey("questions"))
+		if(h != null && h.ContainsKey("questions"))
         {
 			ICollection arr = h.Values;
 			ArrayList pickedArray = new ArrayList(arr);
@@ -354,6 +354,7 @@ public class ClueManager : MonoBehaviour
             else 
             {
                 callback(true, decrypted, gIndex, qIndex);
+                www.Dispose();
             }
         }
         
@@ -434,8 +435,8 @@ public class ClueManager : MonoBehaviour
         };
 
         // Create a decrytor to perform the stream transform.
-        var decryptor = aesAlg.CreateDecryptor(aesAlg.Key, aesAlg.IV);
-
+        using (aesAlg)
+        using (var decryptor = aesAlg.CreateDecryptor(aesAlg.Key, aesAlg.IV))
         // Create the streams used for decryption.
         using (MemoryStream msDecrypt = new MemoryStream(cipherText)) {
             using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read)) {
@@ -457,7 +458,7 @@ public class ClueManager : MonoBehaviour
     /// A response-triggered load gets a 4 s grace period, then one retry with a 15 s wait.
     /// Whichever path finds every slot filled first reports success, and if the slots are still
     /// empty after the wait it reports failure with the loading object so the caller can destroy
-    /// it.
+    /// it; a download that finishes later then reports nothing.
     /// </summary>
     public IEnumerator LoadLoadingImage(Action<bool, GameObject> callback, bool responseClicked)
     {
@@ -489,7 +490,11 @@ public class ClueManager : MonoBehaviour
             }
             else
             {
-                if (callBack != null) callback(false, rt.gameObject);
+                if (callBack != null)
+                {
+                    callBack = null;
+                    callback(false, rt.gameObject);
+                }
             }
         }
     }

@@ -924,12 +924,12 @@ public class GameController : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
         // The image path is built but only its existence is logged. The intent sends the subject,
-        // title and text extras.
+        // title and text extras, as plain text.
         string path = Application.streamingAssetsPath + "/shareLogo.png";
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
         intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
-        intentObject.Call<AndroidJavaObject>("setType", "image/*");
+        intentObject.Call<AndroidJavaObject>("setType", "text/plain");
 
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "Text Sharing ");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), "Text Sharing ");

@@ -276,6 +276,8 @@ public class GameOver : MonoBehaviour
 
                     if (Globals.Instance.isChallengeInitiatingPlayer)
                     {
+                        // Next waits for the server's answer, which opens the prize popup.
+                        nextButton.interactable = false;
                         string questionids = GetQuestionIds(ClueManager.Instance.questionIds.Count);
                         // An opponent already in the waiting list reuses that entry's epoch ID. A
                         // new challenge passes 0.

@@ -87,6 +87,7 @@ public class Globals
     /// </summary>
     bool isInternetAvailable = true;
     bool runInternetCheckingThread;
+    Thread checkingThread;
     RectTransform rt;
     private static Globals mInstance;
     #endregion
@@ -131,8 +132,8 @@ public class Globals
     }
 
     /// <summary>
-    /// Setting true starts a new checker thread each time. Setting false stops the loop after its
-    /// current sleep.
+    /// Setting true starts a checker thread unless one is still running. Setting false stops the
+    /// loop after its current sleep.
     /// </summary>
     public bool RunInternetCheckingThread
     {
@@ -143,12 +144,10 @@ public class Globals
         set
         {
             runInternetCheckingThread = value;
-            if (runInternetCheckingThread)
+            if (runInternetCheckingThread && (checkingThread == null || !checkingThread.IsAlive))
             {
-                // A second true while one thread is running would give two threads polling
-                // together.
-                Thread thread = new Thread(CheckingInternet);
-                thread.Start();
+                checkingThread = new Thread(CheckingInternet);
+                checkingThread.Start();
 
             }
         }
@@ -288,8 +287,9 @@ public class Globals
     }
 
     /// <summary>
-    /// Drops the first character as the currency prefix and parses the rest with the current
-    /// culture. A value with no prefix would lose its first digit. Unparsable text throws.
+    /// Drops the first character as the currency prefix and parses the rest with a decimal point,
+    /// whatever the device's culture. A value with no prefix would lose its first digit.
+    /// Unparsable text throws.
     /// </summary>
     public float MatchValue(string moneyValue)
     {
@@ -302,7 +302,7 @@ public class Globals
             string iMoneyValue = moneyValue.Remove(0, 1);
             if (!string.IsNullOrEmpty(iMoneyValue))
             {
-                return float.Parse(iMoneyValue);
+                return float.Parse(iMoneyValue, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -344,9 +344,9 @@ public class Globals
                     using (StreamReader sr = new StreamReader(resp.GetResponseStream()))
                     {
                         char[] cs = new char[80];
-                        // A single Read may return fewer than 80 chars. The unfilled slots stay
-                        // '\0' and are still appended.
-                        sr.Read(cs, 0, cs.Length);
+                        // ReadBlock reads until 80 chars or the end of the body. Unfilled slots
+                        // of a shorter body stay '\0' and are still appended.
+                        sr.ReadBlock(cs, 0, cs.Length);
                         foreach (char ch in cs)
                         {
                             html += ch;

@@ -504,7 +504,7 @@ public class MainScreenUIController : MonoBehaviour
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
         intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
-        intentObject.Call<AndroidJavaObject>("setType", "image/*");
+        intentObject.Call<AndroidJavaObject>("setType", isShareimage ? "image/*" : "text/plain");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "Millionaire");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), "Millionaire ");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), message);
@@ -552,8 +552,8 @@ public class MainScreenUIController : MonoBehaviour
             {
                 script.SetMessage("Successfully invited.");
                 script.SetDestroyTime(1f);
-                InitiateDummyChallenge();
             }
+            InitiateDummyChallenge();
         }
         else
         {

@@ -759,7 +759,7 @@ public class ServerController : MonoBehaviour {
         string body = "{\"signature\":\"" + GenerateSignature(playerData.playerId, cur_time) + "\"," 
                         + "\"playerData\":" + playerDataPayload + "}";
         
-        byte[] encodedBody = System.Text.Encoding.ASCII.GetBytes(body);
+        byte[] encodedBody = System.Text.Encoding.UTF8.GetBytes(body);
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");
 
@@ -798,21 +798,18 @@ public class ServerController : MonoBehaviour {
         {
             if (success)
             {
-                if (data.Count > 0)
+                Instance.serverChallenges.Clear();
+                for (int i = 0; i < data.Count; i++)
                 {
-                    Instance.serverChallenges.Clear();
-                    for (int i = 0; i < data.Count; i++)
-                    {
-                        Instance.serverChallenges.Add(data[i]);
-                    }
-                    RefineChallengeData();
+                    Instance.serverChallenges.Add(data[i]);
                 }
-                if(SceneManager.GetActiveScene().name == "SplashScreen"){
-                    ConnectionState = ConnectionStates.GetFriends;
-                }else if(SceneManager.GetActiveScene().name == "Main")
-                {
-                    MainScreenUIController.Instance.ShowingChallengeNotifications();
-                }
+                RefineChallengeData();
+            }
+            if(SceneManager.GetActiveScene().name == "SplashScreen"){
+                ConnectionState = ConnectionStates.GetFriends;
+            }else if(SceneManager.GetActiveScene().name == "Main")
+            {
+                MainScreenUIController.Instance.ShowingChallengeNotifications();
             }
             isGetChallengesInProgress = false;
             return;
@@ -871,7 +868,7 @@ public class ServerController : MonoBehaviour {
                 if (seconds > 48 * 60 * 60)
                 {
                     AddResultDetails(data.p2Name, data.p2FacebookId, data.p1FacebookId, data.p2Score, data.p1Score, data.epochId);
-                    SetChallenge(OnScoreSubmit, false, data.p1FacebookId, data.p2FacebookId, Globals.Instance.opponentName, Data.Instance.userName, "LOST", 0, "", data.epochId);
+                    SetChallenge(OnScoreSubmit, false, data.p1FacebookId, data.p2FacebookId, data.p1Name, data.p2Name, "LOST", 0, "", data.epochId);
                     ArchiveChallenge(DeleteCallback, true, data.p1FacebookId, data.p2FacebookId, data.epochId);
                 }
                 else
@@ -882,7 +879,7 @@ public class ServerController : MonoBehaviour {
             else if (getCondition(data))
             {
                 // For result data
-                AddResultDetails(data.p2Name, data.p2FacebookId, data.p1FacebookId, data.p2Score, data.p1Score, data.epochId);
+                AddResultDetails(data.p1FacebookId == Globals.Instance.playerId ? data.p2Name : data.p1Name, data.p2FacebookId, data.p1FacebookId, data.p2Score, data.p1Score, data.epochId);
             }
             else
             {
@@ -896,13 +893,13 @@ public class ServerController : MonoBehaviour {
                     }
                     else
                     {
-                        SetChallenge(OnScoreSubmit, false, data.p1FacebookId, data.p2FacebookId, Globals.Instance.opponentName, Data.Instance.userName, "LOST", 0, "", data.epochId);
+                        SetChallenge(OnScoreSubmit, false, data.p1FacebookId, data.p2FacebookId, data.p1Name, Data.Instance.userName, "LOST", 0, "", data.epochId);
                         ArchiveChallenge(DeleteCallback, true, data.p1FacebookId, data.p2FacebookId, data.epochId);
                         ChallengeData challenge = new ChallengeData();
                         challenge.p1ChallengeScores = data.p1Score;
                         challenge.p2ChallengeScores = 0;
-                        challenge.opponentNames = Globals.Instance.opponentName;
-                        challenge.p1Id = Globals.Instance.opponentId;
+                        challenge.opponentNames = data.p1Name;
+                        challenge.p1Id = data.p1FacebookId;
                         challenge.p2Id = Globals.Instance.playerId;
                         Data.Instance.challengeData.Add(challenge);
                     }
@@ -1019,6 +1016,7 @@ public class ServerController : MonoBehaviour {
                     callback(true, challengeDataList);
                     yield break;
                 }
+                callback(false, null);
             }
             else
             {
@@ -1053,14 +1051,14 @@ public class ServerController : MonoBehaviour {
                         + "\"iam\":\"" + (isInitiatingPlayer ? "p1" : "p2") + "\"," 
                         + "\"p1Id\":\"" + p1Id + "\"," 
                         + "\"p2Id\":\"" + p2Id + "\"," 
-                        + "\"p1Name\":\"" + p1Name + "\"," 
-                        + "\"p2Name\":\"" + p2Name + "\"," 
+                        + "\"p1Name\":" + Sony.MiniJSON.jsonEncode(p1Name) + "," 
+                        + "\"p2Name\":" + Sony.MiniJSON.jsonEncode(p2Name) + "," 
                         + "\"status\":\"" + status + "\"," 
                         + "\"score\":\"" + score.ToString() + "\"," 
                         + "\"questionIds\":\"" + questionIds + "\"," 
                         + "\"epochId\":\"" + epochId.ToString() + "\"}";
 
-        byte[] encodedBody = System.Text.Encoding.ASCII.GetBytes( body  );
+        byte[] encodedBody = System.Text.Encoding.UTF8.GetBytes( body  );
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");
 
@@ -1081,6 +1079,7 @@ public class ServerController : MonoBehaviour {
                     callback(true, Convert.ToInt32(ht["epochId"]));
                     yield break;
                 }
+                callback(false, 0);
             }else{
                 Debug.LogError("SetChallenges Unsuccessful\n" + request.text);
                 callback(false, 0);
@@ -1128,6 +1127,7 @@ public class ServerController : MonoBehaviour {
                     callback(true);
                     yield break;
                 }
+                callback(false);
             }else{
                 callback(false);
                 yield break;
@@ -1153,10 +1153,10 @@ public class ServerController : MonoBehaviour {
                         + "\"time\":\"" + cur_time + "\"," 
                         + "\"p1Id\":\"" + p1Id + "\"," 
                         + "\"p2Id\":\"" + p2Id + "\"," 
-                        + "\"p2Name\":\"" + p2Name + "\"," 
+                        + "\"p2Name\":" + Sony.MiniJSON.jsonEncode(p2Name) + "," 
                         + "\"op\":\"" + (doDelete ? "delete" : "add") + "\"}";
 
-        byte[] encodedBody = System.Text.Encoding.ASCII.GetBytes( body  );
+        byte[] encodedBody = System.Text.Encoding.UTF8.GetBytes( body  );
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");
 
@@ -1175,6 +1175,7 @@ public class ServerController : MonoBehaviour {
                     callback(true);
                     yield break;
                 }
+                callback(false);
             }else{
                 callback(false);
                 yield break;

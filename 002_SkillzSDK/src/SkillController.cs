@@ -77,7 +77,7 @@ public class SkillController : MonoBehaviour, SkillzMatchDelegate
         }
         if (keypairs["millionaire_question_typing"] != null)
         {
-            ClueManager.Instance.question_Typing = (Single)Convert.ToDecimal(keypairs["millionaire_question_typing"]);
+            ClueManager.Instance.question_Typing = (Single)Convert.ToDecimal(keypairs["millionaire_question_typing"], System.Globalization.CultureInfo.InvariantCulture);
         }
         if (keypairs["match_fee"] != null)
         {

@@ -100,14 +100,11 @@ public class StartGameMenu : MonoBehaviour
                 BKStartEvent("Friends", string.Empty, string.Empty);
             }
         }
-        // Starts at once when every question is present or the tutorial runs; otherwise, outside
-        // friend play, the loading image is loaded first.
+        // Starts at once when every question is present or the tutorial runs; otherwise the
+        // loading image is loaded first.
         if (!ClueManager.Instance.CheckIfAllQuestionsAvailable() && !Data.Instance.canShowTutorial)
         {
-            if (Globals.Instance.GameMode == Globals.GameModes.Skillz)
-            {
-                StartCoroutine(ClueManager.Instance.LoadLoadingImage(LoadingSkillzCallBack, false));
-            }
+            StartCoroutine(ClueManager.Instance.LoadLoadingImage(LoadingSkillzCallBack, false));
         }
         else
         {

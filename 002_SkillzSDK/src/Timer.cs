@@ -38,9 +38,13 @@ public class Timer : MonoBehaviour
         // 10s left after 25s away gives 0, and this frame's tick then ends the round.
         if (GameController.Instance.backGroundTime > 0)
         {
-            countDownTimer -= GameController.Instance.backGroundTime;
+            // A round that has already timed out is left as it is.
+            if (countDownTimer >= 0)
+            {
+                countDownTimer -= GameController.Instance.backGroundTime;
+                countDownTimer = (countDownTimer > 0) ? countDownTimer : 0;
+            }
             GameController.Instance.backGroundTime = 0;
-            countDownTimer = (countDownTimer > 0) ? countDownTimer : 0;
         }
         // Once negative this block never runs again, so the timeout steps fire once until
         // ResetCountDownTimer.

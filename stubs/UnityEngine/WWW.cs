@@ -129,6 +129,8 @@ namespace UnityEngine
     public static class JsonUtility
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public;
+        // Strings as Unity writes them: \" and \\ escaped, other characters as they are.
+        static readonly JsonSerializerOptions Strings = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         public static string ToJson(object obj)
         {
@@ -182,7 +184,7 @@ namespace UnityEngine
         {
             if (t == typeof(string))
             {
-                sb.Append(JsonSerializer.Serialize((string)value ?? ""));
+                sb.Append(JsonSerializer.Serialize((string)value ?? "", Strings));
             }
             else if (t == typeof(bool))
             {
