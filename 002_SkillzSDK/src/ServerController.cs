@@ -1051,8 +1051,8 @@ public class ServerController : MonoBehaviour {
                         + "\"iam\":\"" + (isInitiatingPlayer ? "p1" : "p2") + "\"," 
                         + "\"p1Id\":\"" + p1Id + "\"," 
                         + "\"p2Id\":\"" + p2Id + "\"," 
-                        + "\"p1Name\":" + Sony.MiniJSON.jsonEncode(p1Name) + "," 
-                        + "\"p2Name\":" + Sony.MiniJSON.jsonEncode(p2Name) + "," 
+                        + "\"p1Name\":" + Sony.MiniJSON.jsonEncode(p1Name ?? "") + "," 
+                        + "\"p2Name\":" + Sony.MiniJSON.jsonEncode(p2Name ?? "") + "," 
                         + "\"status\":\"" + status + "\"," 
                         + "\"score\":\"" + score.ToString() + "\"," 
                         + "\"questionIds\":\"" + questionIds + "\"," 
@@ -1153,7 +1153,7 @@ public class ServerController : MonoBehaviour {
                         + "\"time\":\"" + cur_time + "\"," 
                         + "\"p1Id\":\"" + p1Id + "\"," 
                         + "\"p2Id\":\"" + p2Id + "\"," 
-                        + "\"p2Name\":" + Sony.MiniJSON.jsonEncode(p2Name) + "," 
+                        + "\"p2Name\":" + Sony.MiniJSON.jsonEncode(p2Name ?? "") + "," 
                         + "\"op\":\"" + (doDelete ? "delete" : "add") + "\"}";
 
         byte[] encodedBody = System.Text.Encoding.UTF8.GetBytes( body  );
