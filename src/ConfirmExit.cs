@@ -11,7 +11,7 @@ public class ConfirmExit : MonoBehaviour
     public GameObject yesButton;
     public GameObject noButton;
     public GameObject tutorialArrow;
-    float countDowntimer = 5f;
+    float countDowntimer = GameConstants.MAX_TIMER_COUNT_EXIT;
 
     void Start()
     {
@@ -65,7 +65,7 @@ public class ConfirmExit : MonoBehaviour
         countDowntimer -= Time.deltaTime;
         timerText.text = "" + Mathf.Round(countDowntimer);
         // Fill runs from 1 to 0. With 2.5 s left it is 0.5.
-        timerImage.fillAmount = countDowntimer / 5f;
+        timerImage.fillAmount = countDowntimer / GameConstants.MAX_TIMER_COUNT_EXIT;
 
         if (countDowntimer <= 0)
         {

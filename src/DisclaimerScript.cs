@@ -3,11 +3,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 public class DisclaimerScript : MonoBehaviour
 {
-    public DisclaimerScript()
-    {
-
-    }
-
     /// <summary>
     /// LoadScene completes after this frame, so the Destroy below still runs.
     /// </summary>

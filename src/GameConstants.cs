@@ -18,10 +18,6 @@ public class GameConstants : MonoBehaviour
 
     public const int ROUND_COUNT = 15;
     public const int CHECKPOINT = 5;
-    /// <summary>
-    /// ConfirmExit's walk-away countdown uses its own 5f literals rather than this constant, so
-    /// change them together.
-    /// </summary>
     public const float MAX_TIMER_COUNT_EXIT = 5f;
     public const int PENALITY_PERCENT = 10;    
     public const int DOTS_COUNT = 30; 

@@ -79,7 +79,7 @@ public class Globals
 
     GameModes e_GameMode = GameModes.Social;
     comingFrom screenName;
-    SkillzEvent isLoadscreenAvailable = SkillzEvent.StartGame;
+    SkillzEvent loadScreenEvent = SkillzEvent.StartGame;
     Dictionary<string, GameObject> prefabsDictionary = new Dictionary<string, GameObject>();
     /// <summary>
     /// Starts as true so the first failed check raises a change event. Written from the checker
@@ -187,7 +187,7 @@ public class Globals
             prefabsDictionary.Add(name, go);
         }
 
-        go = (GameObject)GameObject.Instantiate(go);
+        go = GameObject.Instantiate(go);
         
         if (defaultParenting)
         {
@@ -195,9 +195,7 @@ public class Globals
             // canvas.
             go.transform.SetParent(canvas.transform, false);
         }
-        T component = go.GetComponent<T>();
-        
-        return component;
+        return go.GetComponent<T>();
     }
 
     /// <summary>
@@ -315,7 +313,7 @@ public class Globals
         float height = UnityEngine.Screen.height;
         // True when the screen is at most as wide as ratio, e.g. 1080/1920 = 0.5625 passes for
         // ratio 0.6.
-        if (((float)(width / height)) <= ratio)
+        if ((width / height) <= ratio)
         {
             return true;
         }
@@ -418,8 +416,8 @@ public class Globals
 
     public SkillzEvent loadImagescreen
     {
-        get { return isLoadscreenAvailable; }
-        set { isLoadscreenAvailable = value; }
+        get { return loadScreenEvent; }
+        set { loadScreenEvent = value; }
     }
 
     public string ConvertToString(int value)
@@ -433,8 +431,7 @@ public class Globals
 
     public string ConvertBytesToString(byte[] bytes)
     {
-        string value = System.Text.Encoding.UTF8.GetString(bytes);
-        return value;
+        return System.Text.Encoding.UTF8.GetString(bytes);
     }
 
     /// <summary>
@@ -447,8 +444,7 @@ public class Globals
         {
             if (!PlayerPrefs.HasKey("username"))
             {
-                string name = string.Empty;
-                PlayerPrefs.SetString("username", name);
+                PlayerPrefs.SetString("username", string.Empty);
             }
 
             return PlayerPrefs.GetString("username");

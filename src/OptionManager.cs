@@ -47,19 +47,19 @@ public class OptionManager : MonoBehaviour
             {
                 if (GameController.Instance.tutorialquestioncount == 0)
                 {
-                    optionsList[i].GetComponentInChildren<Text>().text = ""+answers1[i];
+                    optionsList[i].GetComponentInChildren<Text>().text = answers1[i];
                 }
                 if (GameController.Instance.tutorialquestioncount == 1)
                 {
-                    optionsList[i].GetComponentInChildren<Text>().text = ""+answers2[i];
+                    optionsList[i].GetComponentInChildren<Text>().text = answers2[i];
                 }
                 if (GameController.Instance.tutorialquestioncount == 2)
                 {
-                    optionsList[i].GetComponentInChildren<Text>().text = ""+answers3[i];
+                    optionsList[i].GetComponentInChildren<Text>().text = answers3[i];
                 }
                 if (GameController.Instance.tutorialquestioncount== 3)
                 {
-                    optionsList[i].GetComponentInChildren<Text>().text = ""+answers4[i];
+                    optionsList[i].GetComponentInChildren<Text>().text = answers4[i];
                 }
             }
         }
@@ -308,6 +308,6 @@ public class OptionManager : MonoBehaviour
     /// </summary>
     public void invokeTutorialAnswer(string name)
     {
-        Invoke("" + name, 1f);
+        Invoke(name, 1f);
     }
 }

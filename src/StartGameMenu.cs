@@ -14,11 +14,11 @@ public class StartGameMenu : MonoBehaviour
     void Start()
     {
         startButtonclicked = false;
-        // Despite the names, ratio is width over height: 1080x2340 gives 0.46, under 0.6, so tall
-        // screens get the larger, higher logo.
-        float screenHeight = Screen.width;
-        float scrrenWidth = Screen.height;
-        float ratio = screenHeight / scrrenWidth;
+        // The ratio is width over height: 1080x2340 gives 0.46, under 0.6, so tall screens get the
+        // larger, higher logo.
+        float screenWidth = Screen.width;
+        float screenHeight = Screen.height;
+        float ratio = screenWidth / screenHeight;
         if (ratio < 0.6f)
         {
             logo.GetComponent<RectTransform>().sizeDelta = new Vector2(1000f, 1000f);

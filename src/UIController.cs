@@ -132,10 +132,8 @@ public class UIController : MonoBehaviour {
 		OptionManager om = utilityGo.transform.GetComponent<OptionManager>();
 		correctOption = om.optionsList[optionSelected];
 		int count = 0;
-		List<int> temp;
-		List<int> tempArray =new List<int>{ 0, 1, 2, 3 };
-		temp = tempArray;
-		// tempArray holds the three wrong option indexes; temp is the same list, not a copy.
+		List<int> temp = new List<int>{ 0, 1, 2, 3 };
+		// temp holds the three wrong option indexes.
 		temp.RemoveAt(optionSelected);
 
 		for (int i = 0; i < om.optionsList.Length; i++)
@@ -166,7 +164,7 @@ public class UIController : MonoBehaviour {
 		int questionCount = GameController.Instance.questionCount;
 		// Shrinks the correct answer's share by 6 per question. percent is a field, so each call
 		// keeps lowering it from the last value instead of starting at 100.
-		percent = percent-(6*questionCount);
+		percent = percent-(GameConstants.AUDIENCEPOLL_PERCENT*questionCount);
 		percentage[optionSelected] = percent;
 		percent = 100 - percentage[optionSelected];
 		int temp = 0;
@@ -268,16 +266,16 @@ public class UIController : MonoBehaviour {
 		index = 0;
 		// Timer dots per second across 30 dots. Example: a 15 second timer gives 2 per second, one
 		// dot every 0.49 s.
-		float dotsTobeRemoved = (30/ClueManager.Instance.questionTimer);
+		float dotsTobeRemoved = (GameConstants.DOTS_COUNT/ClueManager.Instance.questionTimer);
 		float deltaTime = (1/dotsTobeRemoved)-0.01f;
 
 		while (true)
 		{
 			// index 29 lets the last dot go even when the timer is paused; index stops at 30 so
 			// the list bound is never passed.
-			if(Timer.Instance.canStartCountDownTimer || index ==29)
+			if(Timer.Instance.canStartCountDownTimer || index == GameConstants.DOTS_COUNT - 1)
 			{
-				if(index <30)
+				if(index < GameConstants.DOTS_COUNT)
 				{
 					Instance.timerDots[index].SetActive(false);
 					index++;
@@ -307,12 +305,12 @@ public class UIController : MonoBehaviour {
 
 	public void RemoveDots()
 	{
-		float dotsTobeRemoved = (30/ClueManager.Instance.questionTimer);
+		float dotsTobeRemoved = (GameConstants.DOTS_COUNT/ClueManager.Instance.questionTimer);
 		// Dots for the time left; the rest are hidden. Example: 15 s timer with 6 s left keeps 12
 		// dots and hides the first 18.
 		int dotsTobeRemove = (int)(dotsTobeRemoved * Timer.Instance.countDownTimer);
 
-		int remainingDots = 30 - dotsTobeRemove ;
+		int remainingDots = GameConstants.DOTS_COUNT - dotsTobeRemove ;
 		// index is shared with DotsUpdate, which then carries on hiding from the first dot still
 		// shown.
 		index = remainingDots;

@@ -19,14 +19,9 @@ public class UnityDeeplinks : MonoBehaviour {
 
 	public void onDeeplink (string deeplink)
 	{
-		string appId = string.Empty;
-		appId = deeplink.Split(':')[1];
-
-
-		char c = ':';
 		// The part after the first ':' holds '&'-separated key=value pairs; only the values are
 		// kept, in order, so the name must come first and the udid second.
-		List<string> result = GetValuesFromUrl(deeplink, c);
+		List<string> result = GetValuesFromUrl(deeplink, ':');
 
 
 		if (!string.IsNullOrEmpty (Data.Instance.userName))
@@ -47,18 +42,16 @@ public class UnityDeeplinks : MonoBehaviour {
 
 	private List<string> GetValuesFromUrl(string url, char c)
 	{
-		string[] values = url.Split(c);
+		string[] parts = url.Split(c);
 
-		List<string> returnList1 = new List<string>();
-		char c1 = '&';
-		string[] values1 = values[1].Split(c1);
-		foreach (string val1 in values1)
+		List<string> values = new List<string>();
+		string[] pairs = parts[1].Split('&');
+		foreach (string pair in pairs)
 		{
-			char c2 = '=';
-			string[] values2 = val1.Split(c2);
+			string[] keyValue = pair.Split('=');
 			// Each pair must contain '='; a pair without it throws IndexOutOfRangeException.
-			returnList1.Add(values2[1]);
+			values.Add(keyValue[1]);
 		}
-		return returnList1;
+		return values;
 	}
 }
