@@ -73,12 +73,12 @@ public class ClueManager : MonoBehaviour
         {
 			ICollection arr = h.Values;
 			ArrayList pickedArray = new ArrayList(arr);
-			ArrayList arr2 = (ArrayList)pickedArray[0];
+			ArrayList questions = (ArrayList)pickedArray[0];
 
-			// This assumes the local file holds at least 15 questions.
-			for(int i=0;i<15;i++)
+			// This assumes the local file holds at least ROUND_COUNT questions.
+			for(int i=0;i<GameConstants.ROUND_COUNT;i++)
             {
-				Hashtable qDict = (Hashtable)arr2[i];
+				Hashtable qDict = (Hashtable)questions[i];
 
 				Question q = new Question ();
 				q.category_id = Convert.ToInt32 (qDict ["category_id"]);
@@ -101,8 +101,7 @@ public class ClueManager : MonoBehaviour
 				for (int j = 0; j < answers.Count; j++) {
 					Hashtable ansHash = answers [j] as Hashtable;
 					q.answers.Add (ansHash ["text"] as string);
-					bool correct;
-					correct =  Convert.ToBoolean (ansHash ["correct"]);
+					bool correct = Convert.ToBoolean (ansHash ["correct"]);
 					if(correct){
 						// If several answers are marked correct, the last one wins.
 						q.correctOption = j;
@@ -122,7 +121,7 @@ public class ClueManager : MonoBehaviour
         questionTimer = 15 ;
         submit_timer = 5 ;
         question_Typing = 0.3f;
-        questionsCount = 15;
+        questionsCount = GameConstants.ROUND_COUNT;
         InitialiseQuestionList();
     }
 
@@ -252,14 +251,14 @@ public class ClueManager : MonoBehaviour
         {
             // The list of questions is taken as the first value of the hashtable, which assumes
             // "questions" is its only or first key.
-            System.Collections.ArrayList arr = new ArrayList(gradeTOC.Values);
-            System.Collections.ArrayList arr2 = (System.Collections.ArrayList)arr[0];
+            ArrayList values = new ArrayList(gradeTOC.Values);
+            ArrayList ids = (ArrayList)values[0];
             if(Globals.Instance.GameMode == Globals.GameModes.Skillz)
-                qIndex = SkillzCrossPlatform.Random.Range(0, arr2.Count);
+                qIndex = SkillzCrossPlatform.Random.Range(0, ids.Count);
             else
-                qIndex = UnityEngine.Random.Range(0, arr2.Count);
+                qIndex = UnityEngine.Random.Range(0, ids.Count);
             
-            int qId = System.Convert.ToInt32(arr2[qIndex]);
+            int qId = System.Convert.ToInt32(ids[qIndex]);
             questionIds.Add(qId);
 			string questionURL = "https://cdn.quiz-content.example/games/quiz/en-us/content/prod/G" + (gIndex + 1) + "/Q" + qId + ".enc";
 			questionURLs.Add(questionURL);
@@ -303,8 +302,7 @@ public class ClueManager : MonoBehaviour
         for (int i = 0; i < answers.Count; i++) {
             Hashtable ansHash = answers [i] as Hashtable;
             q.answers.Add (ansHash ["text"] as string);
-            bool correct;
-            correct =  Convert.ToBoolean (ansHash ["correct"]);
+            bool correct = Convert.ToBoolean (ansHash ["correct"]);
             if(correct){
                 q.correctOption = i;
             }
@@ -426,10 +424,9 @@ public class ClueManager : MonoBehaviour
 
         // Create an AesManaged object
         // with the specified key and IV.
-        AesManaged aesAlg = null;
         // AES-128 in CBC mode with PKCS7 padding; a key of any other length throws when it is
         // assigned.
-        aesAlg = new AesManaged {
+        AesManaged aesAlg = new AesManaged {
             Mode = CipherMode.CBC, Padding = PaddingMode.PKCS7, KeySize = 16 * 8,
             BlockSize = 16 * 8, Key = key, IV = iv
         };

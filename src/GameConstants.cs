@@ -23,7 +23,7 @@ public class GameConstants : MonoBehaviour
     public const int DOTS_COUNT = 30; 
     public const int AUDIENCEPOLL_PERCENT = 6;
     public const string INVITATION_LINK = "http://cdn.quizgame.example/games/quiz/en-us/content/prod/index.html";
-    public const int ONE_DAY = 172800;
+    public const int TWO_DAYS = 172800;
     public const string FAQ_URL = "http://cdn.quizgame.example/games/quiz/en-us/content/prod/FAQ.html";
     public const string APP_STORE_URL = "https://itunes.apple.com/us/app/quiz-game/id0000000000?ls=1&mt=8";
 

@@ -412,7 +412,7 @@ public class GameController : MonoBehaviour
                 "50:50: Activate this lifeline to eliminate two wrong answers.", 0, -550, false, false, true);
         else if (UIController.Instance.isTutorialaudiencepollClicked == true)
         {
-            tutorialLifelinescript.gameObject.transform.transform.SetSiblingIndex(10);
+            tutorialLifelinescript.gameObject.transform.SetSiblingIndex(10);
             StepsOfTutorialLifeline(lifeLinescript.tutorialAudience, lifeLinescript.tutorialAudienceArrow, lifeLinescript.button5050, lifeLinescript.audiencePoll,
                   "Audience Poll: Activate this lifeline to ask the audience for help.", 330, -550, false, true, false);
         }
@@ -655,7 +655,7 @@ public class GameController : MonoBehaviour
             {
                 // The money-tree sound plays once, at the rung a quarter of the way up the value
                 // table.
-                if (i == (int)ClueManager.Instance.question_values.Length / 4)
+                if (i == ClueManager.Instance.question_values.Length / 4)
                 {
                     PlaySfx();
                 }
@@ -821,8 +821,7 @@ public class GameController : MonoBehaviour
             UIController.Instance.ResetTimerImage();
 
             SoundSFXManager.Instance.PlaySfx("sfx_scorecalculating", false);
-            float f = 0.5f;
-            moneyTreehighlighter.transform.DOLocalMoveY(posy, f).OnComplete(() =>
+            moneyTreehighlighter.transform.DOLocalMoveY(posy, 0.5f).OnComplete(() =>
             {
                 MoneyTreeValues ptr1 = moneyLevel[questionCount].GetComponent<MoneyTreeValues>();
                 ptr1.number.color = new Color(0f, 0f, 0f);
@@ -952,10 +951,9 @@ public class GameController : MonoBehaviour
     {
         isGameend = true;
         GetFinalScore();
-        // questionCount reaches 15 only after the final question, when the millionaire screen is
-        // still on the canvas.
-        if (questionCount == 15) Destroy(millionaireScreen);
-        string serializableKeyPath = string.Empty + System.DateTime.Now.Date;
+        // questionCount reaches ROUND_COUNT only after the final question, when the millionaire
+        // screen is still on the canvas.
+        if (questionCount == GameConstants.ROUND_COUNT) Destroy(millionaireScreen);
         string finalString = Globals.Instance.ConvertBytesToString(Instance.finalScore);
         // finalScore is stored as bytes holding a decimal string. Convert.ToInt32 throws if that
         // string is not a valid integer.
@@ -1309,7 +1307,7 @@ public class GameController : MonoBehaviour
         // Each answered question adds ten points per whole second left on the timer, so 12 seconds
         // left adds 120. The bonus accumulates across questions, unlike score and penalty.
         timeBonusValue = timeBonusValue + (playerTime * 10);
-        timeBonus = Globals.Instance.ConvertStringToBytes(Globals.Instance.ConvertToString(timeBonusValue)); ;
+        timeBonus = Globals.Instance.ConvertStringToBytes(Globals.Instance.ConvertToString(timeBonusValue));
     }
 
     public void CalculatePenality()
@@ -1318,8 +1316,8 @@ public class GameController : MonoBehaviour
         // Penalty is 10% of the current question value, truncated toward zero by the int cast; a
         // score of 2,500 gives a penalty of 250, a score of 125 gives 12. It replaces any earlier
         // penalty rather than adding to it.
-        int s = (int)(Convert.ToInt32(scoreString) * 10 / 100f);
-        penality = Globals.Instance.ConvertStringToBytes(Globals.Instance.ConvertToString(s)); ;
+        int s = (int)(Convert.ToInt32(scoreString) * GameConstants.PENALITY_PERCENT / 100f);
+        penality = Globals.Instance.ConvertStringToBytes(Globals.Instance.ConvertToString(s));
     }
 
     public void CalculateFinalScore()
@@ -1330,7 +1328,7 @@ public class GameController : MonoBehaviour
         // Final score is question value plus accumulated time bonus minus penalty. For example, a
         // score of 1,000 with a bonus of 150 and a penalty of 100 gives 1,050.
         int f = Convert.ToInt32(scoreString) + Convert.ToInt32(timeBonusString) - Convert.ToInt32(penalityString);
-        finalScore = Globals.Instance.ConvertStringToBytes(Globals.Instance.ConvertToString(f)); ;
+        finalScore = Globals.Instance.ConvertStringToBytes(Globals.Instance.ConvertToString(f));
     }
 
     public void GetFinalScore()
@@ -1339,7 +1337,7 @@ public class GameController : MonoBehaviour
         // player walked away. Any other game end charges 10% of the current score.
         if (questionCount == 0 || questionCount == ClueManager.Instance.questionsCount || iswalkwayClicked == true)
         {
-            penality = Globals.Instance.ConvertStringToBytes(Globals.Instance.ConvertToString(0)); ;
+            penality = Globals.Instance.ConvertStringToBytes(Globals.Instance.ConvertToString(0));
         }
         else
         {

@@ -144,14 +144,14 @@ public class GameOver : MonoBehaviour
             GameController.Instance.GetFinalScore ();
 			GameController.Instance.isConfirmanswerFirst = false;
             
-			string someScore1 = Globals.Instance.ConvertBytesToString (GameController.Instance.score);
+			string scoreString = Globals.Instance.ConvertBytesToString (GameController.Instance.score);
 			// Each value is formatted with "N0", so 1500 shows as "1,500".
-			score = Convert.ToInt32(someScore1).ToString("N0");
-			string some = Globals.Instance.ConvertBytesToString(GameController.Instance.timeBonus);
-			bonusScore = Convert.ToInt32(some).ToString("N0");
+			score = Convert.ToInt32(scoreString).ToString("N0");
+			string bonusString = Globals.Instance.ConvertBytesToString(GameController.Instance.timeBonus);
+			bonusScore = Convert.ToInt32(bonusString).ToString("N0");
 
-			string someScore = Globals.Instance.ConvertBytesToString(GameController.Instance.penality);
-			penalityScore = Convert.ToInt32(someScore).ToString("N0");
+			string penaltyString = Globals.Instance.ConvertBytesToString(GameController.Instance.penality);
+			penalityScore = Convert.ToInt32(penaltyString).ToString("N0");
 
 			// Compared against the formatted text. A zero penalty shows as "0", and any other
 			// value gets a leading minus.
@@ -408,8 +408,8 @@ public class GameOver : MonoBehaviour
         dict.Add("OpponentId", Globals.Instance.opponentId);
         // Sends one extra ID when the game ended before the last question, so the question in
         // progress is included. That assumes questionIds holds that many entries.
-        int someCount = GameController.Instance.questionCount == ClueManager.Instance.questionsCount ? GameController.Instance.questionCount : GameController.Instance.questionCount + 1;
-        dict.Add("QuestionIds", GetQuestionIds(someCount));
+        int questionIdCount = GameController.Instance.questionCount == ClueManager.Instance.questionsCount ? GameController.Instance.questionCount : GameController.Instance.questionCount + 1;
+        dict.Add("QuestionIds", GetQuestionIds(questionIdCount));
         string json = Json.Serialize(dict);
         PelsaTec.CreateEvent(json, "EndGame",false);
     }

@@ -370,8 +370,7 @@ public class MainScreenUIController : MonoBehaviour
             else
             {
                 panel.SetActive(true);
-                Action<bool, GameObject> loadingQuestions = LoadingCallBack;
-                StartCoroutine(ClueManager.Instance.LoadLoadingImage(loadingQuestions, false));
+                StartCoroutine(ClueManager.Instance.LoadLoadingImage(LoadingCallBack, false));
             }
         }
         else
@@ -449,8 +448,8 @@ public class MainScreenUIController : MonoBehaviour
         PelsaTec.ShowActivity(PelsaTec.ActivityType.Any, "leaderboard_button");
         if (Globals.Instance.isFriends_available_leaderboard == true)
         {
-            RectTransform Activity = Globals.Instance.Instantiate<RectTransform>("LeaderBoard", false);
-            Activity.transform.SetParent(canvas.transform, false);
+            RectTransform leaderBoard = Globals.Instance.Instantiate<RectTransform>("LeaderBoard", false);
+            leaderBoard.transform.SetParent(canvas.transform, false);
         }
         else if ((ChallengeController.Instance.friendsList.Count < 1))
         {

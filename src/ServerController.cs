@@ -304,8 +304,7 @@ public class ServerController : MonoBehaviour {
                     GetPlayerFriends();
                     break;
                 case ConnectionStates.Connected:
-                    bool isDataAvialable = false;
-                    isDataAvialable = ClueManager.Instance.LoadGrades();
+                    bool isDataAvialable = ClueManager.Instance.LoadGrades();
                     if (isDataAvialable)
                     {
                         LoadLeaderBoardData();
@@ -390,13 +389,12 @@ public class ServerController : MonoBehaviour {
 
     bool RefineGameInfo(string data)
     {
-        Hashtable GamedataArray = (Hashtable)Sony.MiniJSON.jsonDecode(data);
+        Hashtable gameInfo = (Hashtable)Sony.MiniJSON.jsonDecode(data);
 
-        Globals.Instance.canShowPlayWithFriends = Convert.ToBoolean(GamedataArray["playWirhFriends_Android"]);
-        string supportedVersions;
-        supportedVersions = Convert.ToString(GamedataArray["supportedVersions_Android"]);
+        Globals.Instance.canShowPlayWithFriends = Convert.ToBoolean(gameInfo["playWirhFriends_Android"]);
+        string supportedVersions = Convert.ToString(gameInfo["supportedVersions_Android"]);
 
-        string[] verSet = supportedVersions.Split(char.Parse(","));
+        string[] verSet = supportedVersions.Split(',');
         for (int i = 0; i < verSet.Length; i++)
         {
             if (verSet[i] == gameVersion)
@@ -865,7 +863,7 @@ public class ServerController : MonoBehaviour {
             {
                 // For waiting data
                 int seconds = (int)(DateTime.Now - data.createdOn).TotalSeconds;
-                if (seconds > 48 * 60 * 60)
+                if (seconds > GameConstants.TWO_DAYS)
                 {
                     AddResultDetails(data.p2Name, data.p2FacebookId, data.p1FacebookId, data.p2Score, data.p1Score, data.epochId);
                     SetChallenge(OnScoreSubmit, false, data.p1FacebookId, data.p2FacebookId, data.p1Name, data.p2Name, "LOST", 0, "", data.epochId);
@@ -887,7 +885,7 @@ public class ServerController : MonoBehaviour {
                 if (data.p2FacebookId == Globals.Instance.playerId && string.IsNullOrEmpty(data.p2Status))
                 {
                     int seconds = (int)(DateTime.Now - data.createdOn).TotalSeconds;
-                    if (seconds < 48 * 60 * 60)
+                    if (seconds < GameConstants.TWO_DAYS)
                     {
                         AddRespondDetails(data.p1Name, data.p2Status, data.p1FacebookId, data.p2FacebookId, data.p1Score, data.questionIds, data.epochId);
                     }
