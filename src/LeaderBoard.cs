@@ -81,8 +81,7 @@ public class LeaderBoard : MonoBehaviour
     {
         SoundSFXManager.Instance.PlaySfx("sfx_tap menu option", false);
         Sound_Manager.Instance.PlaySound(Sound_Manager.Instance.previousClip, true);
-        string
-        _screenName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        string _screenName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         if (_screenName == "Main")
         {
             _screenName = "Home";

@@ -33,7 +33,7 @@ public class RemindFriend : MonoBehaviour
         pushPayload.Add("message", Data.Instance.userName + " has reminded you to beat their score in Who Wants to be a Millionaire. Up for it? Play now! ");
         pushPayload.Add("validTill",System.DateTime.UtcNow.ToString());
     payload.Add("pushPayload",pushPayload);
-        var selectPayload=Json.Serialize(payload);
-        PelsaTec.GenerateInstantPushPayload(selectPayload);
+        var json=Json.Serialize(payload);
+        PelsaTec.GenerateInstantPushPayload(json);
     }
 }

@@ -77,7 +77,7 @@ public class ResultPanel : MonoBehaviour
 
         pushPayload.Add("validTill",System.DateTime.UtcNow.ToString());
     payload.Add("pushPayload",pushPayload);
-        var selectPayload=Json.Serialize(payload);
-        PelsaTec.GenerateInstantPushPayload(selectPayload);
+        var json=Json.Serialize(payload);
+        PelsaTec.GenerateInstantPushPayload(json);
     }
 }

@@ -66,7 +66,7 @@ public class WWWRequest : IEnumerator
             Dictionary<string, object> values = MiniJSON.Json.Deserialize(this.Text) as Dictionary<string, object>;
 
             if (values == null || !values.ContainsKey("status") || values["status"] == null) return false;
-            else return (values["status"].ToString() == "success" ? true : false);
+            else return values["status"].ToString() == "success";
         }
     }
 

@@ -1,4 +1,4 @@
-// Jobs 9 to 14 (friends): each test seeds a store, starts the server alone and runs one example per
+// Friends: each test seeds a store, starts the server alone and runs one example per
 // player against it; two questions per grade, the right answer always at option A.
 using System.IO;
 using System.Linq;
@@ -48,7 +48,7 @@ public class FriendsTests
     static string InviteLink(string output) => Regex.Match(output, @"http://\S+/index\.html\?a=\S+&b=\S+").Value;
 
     [Fact]
-    public void Job9_InviteSharesLinkThenPracticeChallengeWithNextOnly()
+    public void InviteSharesLinkThenPracticeChallengeWithNextOnly()
     {
         Serve();
         string o = Run("dev-a", Friends + "click StartGameMenu.OnStartButtonClick\nwait 12\n" + WalkAway
@@ -65,7 +65,7 @@ public class FriendsTests
     }
 
     [Fact]
-    public void Job10_DeepLinkMakesFriendsBothWays_KeptUntilNameEntered()
+    public void DeepLinkMakesFriendsBothWays_KeptUntilNameEntered()
     {
         Serve("," + P("dev-c", ""));
         string link = InviteLink(Run("dev-a", Friends));
@@ -84,7 +84,7 @@ public class FriendsTests
     }
 
     [Fact]
-    public void Job11_ChallengeSendsScoreAndQuestions_WaitingPushReminderAndRematch()
+    public void ChallengeSendsScoreAndQuestions_WaitingPushReminderAndRematch()
     {
         Serve(rest: AnnBob);
         string o = Run("dev-a", Challenge + Right + WalkAway + Send + Close + Friends + "show\nclick RemindFriend.OnRemindClicked\n"
@@ -105,7 +105,7 @@ public class FriendsTests
     }
 
     [Fact]
-    public void Job12_RespondPlaysSameQuestions_ResultPanelServerAndPush()
+    public void RespondPlaysSameQuestions_ResultPanelServerAndPush()
     {
         Serve(rest: AnnBob);
         Run("dev-a", Challenge + WalkAway + Send);
@@ -126,7 +126,7 @@ public class FriendsTests
     }
 
     [Fact]
-    public void Job13_ResultsTabWonTieLost_ArchivedAndKeptInPlayerData()
+    public void ResultsTabWonTieLost_ArchivedAndKeptInPlayerData()
     {
         Serve("," + P("dev-c", "Cid") + "," + P("dev-d", "Dan"), AnnBob + ",\"challenges\":[" + Live("dev-b", "Bob", 500, 200, "LOST", 1000) + ","
             + Live("dev-c", "Cid", 300, 300, "TIE", 1001) + "," + Live("dev-d", "Dan", 100, 400, "WON", 1002) + "]");
@@ -141,7 +141,7 @@ public class FriendsTests
     }
 
     [Fact]
-    public void Job14_LeaderboardRanksFriendsWithOwnBest_MyBestShareAndPrizes()
+    public void LeaderboardRanksFriendsWithOwnBest_MyBestShareAndPrizes()
     {
         Serve("," + P("dev-c", "Cid", ",\"playerBestscore\":100") + "," + P("dev-d", "Dan"),
             ",\"friends\":{\"dev-a\":[{\"playerId\":\"dev-b\",\"name\":\"Bob\"},{\"playerId\":\"dev-c\",\"name\":\"Cid\"}]}");

@@ -1,4 +1,4 @@
-// Jobs 5 to 8: play for prizes through Skillz, the question round, lifelines, walk away; each run
+// Play for prizes through Skillz, the question round, lifelines, walk away; each run
 // drives the example on its own content (question g has its right answer at option (g-1) % 4).
 using System;
 using System.IO;

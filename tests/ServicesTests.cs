@@ -1,4 +1,4 @@
-// Jobs 17 to 20: analytics and push on the device, the session kept, the bundled questions, and
+// Analytics and push on the device, the session kept, the bundled questions, and
 // ServerController's other public calls, each driven through the example.
 using System.IO;
 using System.Linq;
@@ -24,7 +24,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void Job17_AnalyticsAndPushReachTheDevice()
+    public void AnalyticsAndPushReachTheDevice()
     {
         string data = Store("{\"players\":{" + Ann + "," + Bob + "},\"friends\":{\"p-a\":[{\"playerId\":\"p-b\",\"name\":\"Bob\"}]}}");
         string output = ExampleRun.Run("wait 5\nclick MainScreenUIController.OnSettingsClick\nclick SettingsPanel.OnExitClick\n"
@@ -51,7 +51,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void Job18_SessionSavedOnPauseRestoredAndPausedTimeCharged()
+    public void SessionSavedOnPauseRestoredAndPausedTimeCharged()
     {
         string data = Store("{\"players\":{\"p-s\":{\"playerId\":\"p-s\",\"userName\":\"\",\"canShowTutorial\":false,\"isFirstlaunch\":true}}}");
         // The run ends while paused, as a phone in the background is stopped: only the pause saved.
@@ -75,7 +75,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void Job18_QuitSavesOnlyOnceConnected()
+    public void QuitSavesOnlyOnceConnected()
     {
         string data = Store("{\"players\":{" + Ann + "}}");
         string file = Path.Combine(data, "PlayerData", "PlayerData");
@@ -87,7 +87,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void Job19_BundledQuestionsArePlayed()
+    public void BundledQuestionsArePlayed()
     {
         string data = Store("{\"players\":{" + Ann + "}}");
         string streaming = ExampleRun.NewDataFolder();
@@ -109,7 +109,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void Job20_ServerCallsReachTheServerAndComeBack()
+    public void ServerCallsReachTheServerAndComeBack()
     {
         string data = Store("{\"players\":{" + Ann + "," + Bob + "}}");
         string output = ExampleRun.Run("wait 5\ncall ServerController.GetQuestion 502 5\ncall ServerController.ChallengePlayer\n"
@@ -124,7 +124,7 @@ public class ServicesTests
     }
 
     [Fact]
-    public void Job20_GetQuestionAnswersOnlyWhenConnectedAndFound()
+    public void GetQuestionAnswersOnlyWhenConnectedAndFound()
     {
         string data = Store("{\"players\":{" + Ann + "}}");
         string output = ExampleRun.Run("call ServerController.GetQuestion 101 1\nwait 5\ncall ServerController.GetQuestion 999 1\nquit\n", "--data", data, "--device", "p-a");
